@@ -1,0 +1,9 @@
+using Foundation;
+
+namespace CALDATRO.Mac
+{
+	[Register ("RefTypeDisplayView")]
+	partial class RefTypeDisplayView
+	{
+	}
+}

@@ -1,0 +1,14 @@
+using AppKit;
+using Foundation;
+using CALDATRO.Engine;
+
+namespace CALDATRO.Mac
+{
+	public class MiscDataSource
+	{
+		public MiscDataSource()
+		{
+		}
+
+	}
+}

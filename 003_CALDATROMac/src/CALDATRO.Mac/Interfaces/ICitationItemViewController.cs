@@ -1,0 +1,12 @@
+using AppKit;
+
+namespace CALDATRO.Mac
+{
+	public interface ICitationItemViewController
+    {
+        NSView InitialView { get; set; }
+
+        NSView LastView { get; set; }
+
+    }
+}

@@ -1,0 +1,16 @@
+namespace CALDATRO.Mac
+{
+	using AppKit;
+    using Engine;
+    using Model;
+    using Utility;
+
+    public interface IHomeReferenceWizardItemViewController
+    {
+        NSView InitialView { get; set; }
+
+        NSView LastView { get; set; }
+
+        ReferenceRule Rule { get; }
+    }
+}

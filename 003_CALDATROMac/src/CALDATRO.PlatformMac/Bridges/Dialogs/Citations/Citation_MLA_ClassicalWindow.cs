@@ -1,0 +1,37 @@
+using System;
+using System.Linq;
+
+using Foundation;
+using ObjCRuntime;
+using AppKit;
+using CoreGraphics;
+
+namespace CALDATRO.Mac
+{
+	// The strongly typed NSView
+	[Register ("Citation_MLA_ClassicalView")]
+	public partial class Citation_MLA_ClassicalView : NSView
+	{
+		#region Constructors
+
+		// Called when created from unmanaged code
+		public Citation_MLA_ClassicalView (IntPtr handle) : base (handle)
+		{
+			Initialize ();
+		}
+		
+		// Called when created directly from a XIB file
+		[Export ("initWithCoder:")]
+		public Citation_MLA_ClassicalView (NSCoder coder) : base (coder)
+		{
+			Initialize ();
+		}
+		
+		// Shared initialization code
+		void Initialize ()
+		{
+		}
+
+		#endregion
+	}
+}

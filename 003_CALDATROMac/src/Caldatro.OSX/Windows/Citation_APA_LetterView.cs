@@ -1,0 +1,32 @@
+using System;
+using Foundation;
+using AppKit;
+using CALDATRO.Client;
+
+namespace CALDATRO.Mac
+{
+	[Register("Citation_APA_LetterView")]
+	public partial class Citation_APA_LetterView : NSView
+	{
+		#region Constructors
+
+		// Called when created from unmanaged code
+		public Citation_APA_LetterView (IntPtr handle) : base (handle)
+		{
+			Initialize ();
+		}
+		
+		// Called when created directly from a XIB file
+		[Export("initWithCoder:")]
+		public Citation_APA_LetterView (NSCoder coder) : base (coder)
+		{
+			Initialize ();
+		}
+		
+		// Shared initialization code
+		void Initialize ()
+		{
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,25 @@
+using AppKit;
+using CoreGraphics;
+using Foundation;
+using System;
+
+namespace CALDATRO.Mac
+{
+    [Register("Citation_MLA_TimeBased_View")]
+    public partial class Citation_MLA_TimeBased_View : NSView
+    {
+        public Citation_MLA_TimeBased_View(IntPtr handle) : base(handle)
+        {
+            Initialize();
+        }
+
+        [Export("initWithCoder:")]
+        public Citation_MLA_TimeBased_View(NSCoder coder) : base(coder)
+        {
+            Initialize();
+        }
+        void Initialize() {
+
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+
+namespace CALDATRO
+{
+    public class ImportResult
+    {
+        public Enums.ImportStatus Status { get; set; }
+
+        public String OriginalGUID { get; set; }
+
+        public String NewGUID { get; set; }
+
+        public String Message { get; set; }
+
+        public Object Entity { get; set; }
+    }
+}
