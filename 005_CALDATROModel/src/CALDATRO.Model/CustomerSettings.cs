@@ -4,7 +4,7 @@ using System.Linq;
 using System.ComponentModel.DataAnnotations;
 using Newtonsoft.Json;
 
-namespace CALDATRO
+namespace CALDATRO.Model
 {
     //this class is used in memory and is derived from the customer class for quick access
     //does not have extra tables

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 
-namespace CALDATRO
+namespace CALDATRO.Model
 {
     //this class holds infomormation that is needed on the desktop version of the software (on the virtual machine)
     public class LocalInfo

@@ -2,7 +2,7 @@ using System;
 using Newtonsoft.Json;
 
 
-namespace CALDATRO
+namespace CALDATRO.Model
 {
     /// <summary>
     /// This class contains information for information and warning messages that the admin can make for all users.

@@ -1,7 +1,7 @@
 using System;
 using Newtonsoft.Json;
 
-namespace CALDATRO
+namespace CALDATRO.Model
 {
     public class PaperFilter
     {

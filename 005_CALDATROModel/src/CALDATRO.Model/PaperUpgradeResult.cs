@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace CALDATRO
+namespace CALDATRO.Model
 {
     public class PaperUpgradeResult
     {

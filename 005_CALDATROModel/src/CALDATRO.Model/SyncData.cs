@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 
-namespace CALDATRO
+namespace CALDATRO.Model
 {
     public class SyncData
     {

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using Newtonsoft.Json;
 
-namespace CALDATRO
+namespace CALDATRO.Model
 {
     public class SyncResult
     {

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 
-namespace CALDATRO
+namespace CALDATRO.Model
 {
     public static class Enums
     {
@@ -72,7 +72,16 @@ namespace CALDATRO
             TableNumber = 5,
             ExpressionNumber = 6,
             None = 7,
-            SectionNumber = 8
+            SectionNumber = 8,
+            NotQuote = NotDirectQuote,
+            Page = PageNumber,
+            Paragraph = ParagraphNumber,
+            Chapter = ChapterNumber,
+            Figure = FigureNumber,
+            Table = TableNumber,
+            Expression = ExpressionNumber,
+            Sec = SectionNumber,
+            Other = 9
         }
 
         public enum CitationType
@@ -94,7 +103,37 @@ namespace CALDATRO
             MLAMemo = 23,
             MLACorrespondence = 24,
             MLAGreekRoman = 26,
-            MLATimeBasedMedia = 27
+            MLATimeBasedMedia = 27,
+            APA_General = Standard,
+            MlaPaper = Standard,
+            APA_HolyWorks = APAChapterVerse,
+            ChapterVerseApa = APAChapterVerse,
+            APA_Play = APANoPageOrVerse,
+            NoPageOrVerseApa = APANoPageOrVerse,
+            APA_Classical = APAClassical,
+            ClassicalApa = APAClassical,
+            APA_Letter = APALetterCollection,
+            LetterCollectionApa = APALetterCollection,
+            MLA_VersePlayPoem = MLAVersePlaysPoems,
+            VersePlayPoemMla = MLAVersePlaysPoems,
+            MLA_Classical = MLAClassical,
+            ClassicalMla = MLAClassical,
+            SacredTextsMla = MLASacredText,
+            MLA_MultiVolume = MLAMultiVolume,
+            MultiVolumeMla = MLAMultiVolume,
+            MlaLetter = MLALetter,
+            InterviewMla = MLAInterview,
+            MLA_Greek_StandardText = MLAGreekRoman,
+            GreekRomanMla = MLAGreekRoman,
+            MLA_TimeBased = MLATimeBasedMedia,
+            TimeBasedMediaMla = MLATimeBasedMedia,
+            APA_Hyperlink = 28,
+            APA_Manuscript = 29,
+            MLA_Manuscript = 30,
+            MlaPresentation = 31,
+            MlaThesis = 32,
+            MlaReport = 33,
+            MlaSong = 34
         }
 
         public enum ClassScheduleType
@@ -269,7 +308,9 @@ namespace CALDATRO
             Exam = 12,
             Citation = 13,
             PaperReference = 14,
-            PaperTOC = 15
+            PaperTOC = 15,
+            PaperCitation = Citation,
+            PaperTableOfContents = PaperTOC
         }
 
         public enum ErrorMessageType
@@ -285,7 +326,17 @@ namespace CALDATRO
             FileExists = 8,
             FreeTrialAlreadyStarted = 9,
             ProductAlreadyOwned = 10,
-            MissingBookmark = 11
+            MissingBookmark = 11,
+            General = Generic,
+            RequiredFieldMissed = ValidationError,
+            FileNameAlreadyExists = FileExists,
+            PaperMissingBookmark = MissingBookmark,
+            ManuallyEnteredReferenceFound = ManuallyEditedReferencePage,
+            Warning = 12,
+            DuplicatePaperTitle = 13,
+            IncorrectPassword = 14,
+            ManualEntryRefCitationRemoved = 15,
+            SyncedReference = 16
         }
         
         public enum ImportStatus
@@ -347,7 +398,28 @@ namespace CALDATRO
             ActivationsExceeded = 11,
             InvalidVersionForLicense = 12,
             NoConnection = 13, 
-            Kill = 14
+            Kill = 14,
+            None = Unknown,
+            Ok = Success,
+            Failure = Error,
+            TrialOver = TrialExpired,
+            TooManyActivations = ActivationsExceeded,
+            OldVersion = InvalidVersionForLicense,
+            KillVersion = Kill,
+            NoServerConnection = ConnectionFailed,
+            NoUpdateLicenseNotActivated = InvalidActivation,
+            NoConnectionPhoneHome = PhoneHomeInXDays,
+            Warning = 15,
+            DbError = 16,
+            NoLicenseType = 17,
+            NoLicenseKey = 18,
+            LicenseNotRegistered = 19,
+            LoginError = 20,
+            TrialStarted = 21,
+            SoftwareLicensed = 22,
+            SoftwareUnlicensed = 23,
+            NoUpdateUpdateAvailable = 24,
+            NoUpdateUpdateRequired = 25
         }
 
         public enum LookupType
@@ -383,7 +455,8 @@ namespace CALDATRO
         {
             NotStarted = 0,
             FreeTrial = 1,
-            FullAccess = 2
+            FullAccess = 2,
+            Support = 3
         }
 
         public enum CALDATROOnlineRole
@@ -397,7 +470,9 @@ namespace CALDATRO
         {
             Home = 1,
             Papers = 2,
-            Import = 3
+            Import = 3,
+            FromDashboard = Home,
+            FromList = Papers
         }
 
         public enum PaperEntityType
@@ -433,7 +508,10 @@ namespace CALDATRO
             None = 0,
             APA = 1,
             MLA = 2,
-            Chicago = 3
+            Chicago = 3,
+            Apa = APA,
+            Abd4Legacy = 4,
+            Abd5 = 5
         }
 
         public enum PaperFormatVersion
@@ -444,7 +522,24 @@ namespace CALDATRO
             MLA7 = 3,
             Chicago15AuthorDate = 4,
             Chicago15NoteBibliography = 5,
-            MLA8 = 6
+            MLA8 = 6,
+            APA1 = APA5,
+            APA = APA6,
+            Apa = APA6,
+            ApaPaper = APA6,
+            APASixth = APA6,
+            WRCUST = APA6,
+            MLASeventh = MLA7,
+            MlaParenthetical = MLA7,
+            MLA = MLA8,
+            MLAEighth = MLA8,
+            MlaWorksCited = MLA8,
+            LCCN2006 = MLA8,
+            ApaOnline = 7,
+            LOC2014 = 8,
+            Abd4Paper = 9,
+            Abd4Online = 10,
+            Abd5 = 11
         }
         
         public enum PaperSortOrder 
@@ -452,7 +547,17 @@ namespace CALDATRO
             NameAtoZ = 1,
             NameZtoA = 2,
             ModifedRecentFirst = 3,
-            ModifiedRecentLast = 4
+            ModifiedRecentLast = 4,
+            TitleASC = NameAtoZ,
+            Alphabetically = NameAtoZ,
+            Title_Status = NameAtoZ,
+            TitleDESC = NameZtoA,
+            LastModifiedDESC = ModifedRecentFirst,
+            Modified_Status_Title = ModifedRecentFirst,
+            LastModifiedASC = ModifiedRecentLast,
+            Status_Title = 5,
+            APA_MLA_Title_Status = 6,
+            DateOpenedDescending = 7
         }
 
         public enum PaperSource
@@ -534,8 +639,52 @@ namespace CALDATRO
             MLA7_OutlineLevel5 = 117,
             MLA7_OutlineLevel6 = 118,
             MLA7_OutlineLevel_BlockQuoteFirstParagraph = 119,
-            MLA7_OutlineLevel_BlockQuoteSubsequentParagraph = 120
+            MLA7_OutlineLevel_BlockQuoteSubsequentParagraph = 120,
             #endregion
+            APA = APA6_Base,
+            APAAbstract = APA6_Abstract,
+            APABlockQuote = APA6_BlockQuoteFirstParagraph,
+            APABlockQuoteSubsequentPara = APA6_BlockQuoteSubsequentParagraph,
+            APAHeading1 = APA6_Heading1,
+            APAHeading2 = APA6_Heading2,
+            APAHeading3 = APA6_Heading3,
+            APAHeading4 = APA6_Heading4,
+            APAHeading5 = APA6_Heading5,
+            APAHeadingCenter = APA6_HeadingCenter,
+            APAPageHeading = APA6_PageHeading,
+            APAReference = APA6_Reference,
+            APARunningHead = APA6_RunningHead,
+            APATitleInToc = APA6_HeadingCenterIncludedInTOC,
+            APA6Annotation = APA6_Annotation,
+            APA6OutlineLevel1 = APA6_OutlineLevel1,
+            APA6OutlineLevel2 = APA6_OutlineLevel2,
+            APA6OutlineLevel3 = APA6_OutlineLevel3,
+            APA6OutlineLevel4 = APA6_OutlineLevel4,
+            APA6OutlineLevel5 = APA6_OutlineLevel5,
+            APA6OutlineLevel6 = APA6_OutlineLevel6,
+            APA6OutlineLevel7 = APA6_OutlineLevel7,
+            APA6OutlineLevel8 = APA6_OutlineLevel8,
+            APA6OutlineLevel9 = APA6_OutlineLevel9,
+            MLA = MLA7_Base,
+            MLABlockQuote = MLA7_OutlineLevel_BlockQuoteFirstParagraph,
+            MLABlockQuoteSubsequentPara = MLA7_OutlineLevel_BlockQuoteSubsequentParagraph,
+            MLAHeading1 = MLA7_Heading1,
+            MLAHeading2 = MLA7_Heading2,
+            MLAHeading3 = MLA7_Heading3,
+            MLAHeading4 = MLA7_Heading4,
+            MLAHeading5 = MLA7_Heading5,
+            MLAHeadingCenter = MLA7_HeadingCenter,
+            MLAPageHeading = MLA7_PageHeading,
+            MLAReference = MLA7_Reference,
+            MLATitleInfo = MLA7_TitleInfo,
+            MLATitleInToc = MLA7_HeadingCenterIncludedInTOC,
+            MLAAnnotation = MLA7_Annotation,
+            MLAOutlineLevel1 = MLA7_OutlineLevel1,
+            MLAOutlineLevel2 = MLA7_OutlineLevel2,
+            MLAOutlineLevel3 = MLA7_OutlineLevel3,
+            MLAOutlineLevel4 = MLA7_OutlineLevel4,
+            MLAOutlineLevel5 = MLA7_OutlineLevel5,
+            MLAOutlineLevel6 = MLA7_OutlineLevel6
         }
 
         public enum PaperType
@@ -543,7 +692,39 @@ namespace CALDATRO
             APA_ResearchPaper = 1,
             APA_DiscussionPost = 2,
             MLA_ResearchPaper = 101,
-            MLA_DiscussionPost = 102
+            MLA_DiscussionPost = 102,
+            APA = APA_ResearchPaper,
+            APAResearch = APA_ResearchPaper,
+            APAResearchPaper = APA_ResearchPaper,
+            APA6_Paper = APA_ResearchPaper,
+            APA6Paper = APA_ResearchPaper,
+            Standard = APA_ResearchPaper,
+            CALDATROResearchPaper = APA_ResearchPaper,
+            APADiscussion = APA_DiscussionPost,
+            APADiscussionPost = APA_DiscussionPost,
+            APA6_DiscussionPost = APA_DiscussionPost,
+            DiscussionPost = APA_DiscussionPost,
+            MLA = MLA_ResearchPaper,
+            MLAResearch = MLA_ResearchPaper,
+            MLAResearchPaper = MLA_ResearchPaper,
+            MLA8_Paper = MLA_ResearchPaper,
+            MLA8Paper = MLA_ResearchPaper,
+            MLADiscussion = MLA_DiscussionPost,
+            MLADiscussionPost = MLA_DiscussionPost,
+            MLA8_DiscussionPost = MLA_DiscussionPost,
+            MLA8DiscussionPost = MLA_DiscussionPost,
+            AcademicPaper = 3,
+            Article = 4,
+            Block = 5,
+            Body = 6,
+            Chapter = 7,
+            Citation = 8,
+            DOC = 9,
+            OffTemplateCitation = 10,
+            Patent = 11,
+            Thesis = 12,
+            CALDATROReadingResponse = 13,
+            MLAReaction = 103
         }
 
         public enum PaymentFrequency : byte
@@ -566,7 +747,9 @@ namespace CALDATRO
             Mac = 2,
             iOS = 3,
             Android = 4,
-            Complete = 5
+            Complete = 5,
+            MAC = Mac,
+            unknown = Any
         }
 
         public enum Product
@@ -593,7 +776,8 @@ namespace CALDATRO
             PERRLAforWord = 601,            // CALDATRO for Word Add-In for Windows installed application
             PERRLAforWordMac = 602,         // CALDATRO for Word Add-In for Mac installed application
 
-            CALDATROOnline = 701              // CALDATRO Online (browser usage)
+            CALDATROOnline = 701,             // CALDATRO Online (browser usage)
+            MacClient = PERRLAforWordMac
         }
 
         public enum PromotionalCodePurpose
@@ -623,7 +807,8 @@ namespace CALDATRO
         {
             Home = 1,
             References = 2,
-            InPaper = 3
+            InPaper = 3,
+            ReferenceEditor = InPaper
         }
 
         public enum ReferenceRuleItemType
@@ -633,7 +818,28 @@ namespace CALDATRO
             Literal = 3,
             Tip = 4,
             NameMaker = 5,
-            IdentifierNameMaker = 6
+            IdentifierNameMaker = 6,
+            Name = NameMaker,
+            NameWithIdentifier = IdentifierNameMaker
+        }
+
+        public enum ReferenceItemType
+        {
+            Blank = 1,
+            Question = 2,
+            Names = 5,
+            IdentifierNames = 6,
+            TextBox = 7
+        }
+
+        public enum ReferenceSpecialTx
+        {
+            fictional = SpecialTreatments.APAElectronicIdentifier
+        }
+
+        public enum ReferenceTip
+        {
+            minimumLange = 0
         }
 
         public enum ReferenceSortOrder
@@ -641,7 +847,14 @@ namespace CALDATRO
             NameAtoZ = 1,
             NameZtoA = 2,
             ModifedRecentFirst = 3,
-            ModifiedRecentLast = 4
+            ModifiedRecentLast = 4,
+            AToZ = NameAtoZ,
+            Alphabetically = NameAtoZ,
+            AlphabeticalAscending = NameAtoZ,
+            AlphabeticalDescending = NameZtoA,
+            DateDecending = ModifedRecentFirst,
+            DateAscending = ModifiedRecentLast,
+            Manual = 5
         }
         
         public enum ReminderEntityType
@@ -744,7 +957,9 @@ namespace CALDATRO
             Added = 1,
             Updated = 2,
             Error = 3,
-            Deleted = 4
+            Deleted = 4,
+            Created = Added,
+            Synced = NoChange
         }
 
         public enum TOCIndentOption

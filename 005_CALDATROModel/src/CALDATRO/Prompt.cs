@@ -1,6 +1,6 @@
 using System;
 
-namespace CALDATRO
+namespace CALDATRO.Model
 {
     public class Prompt
     {

@@ -1,4 +1,4 @@
-namespace CALDATRO
+namespace CALDATRO.Model
 {
     public class Table
     {
