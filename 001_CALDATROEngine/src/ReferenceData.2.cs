@@ -1,4 +1,4 @@
-using CALDATRO;
+using CALDATRO.Model;
 using System;
 using System.Collections.Generic;
 

@@ -1,3 +1,4 @@
+using CALDATRO.Model;
 namespace CALDATRO.Engine
 {
     public partial class ExternalReferenceData : IReferenceData

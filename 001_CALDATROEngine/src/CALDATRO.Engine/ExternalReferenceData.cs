@@ -5,7 +5,7 @@ using CALDATRO.Model;
 
 namespace CALDATRO.Engine
 {
-    public class ExternalReferenceData : IReferenceData
+    public partial class ExternalReferenceData : IReferenceData
     {
         public List<ReferenceQuestion> ReferenceQuestions()
         {
@@ -529,6 +529,10 @@ namespace CALDATRO.Engine
             referencequestions.Add(new ReferenceQuestion {  ReferenceQuestionId=249, FormatVersionId=0, Prompt="Did you retrieve the print version of the article or periodical from the internet?", Help="If you retrieved the print version of the article or periodical from the internet, click Yes.<br/><br/>If you are referencing the print version specifically, click No."});
             referencequestions.Add(new ReferenceQuestion {  ReferenceQuestionId=175, FormatVersionId=0, Prompt="Did you retrieve the work from a database or Web site? ", Help="If you retrieved the work from a database or Web site, click Yes. <br/><br/>If you are referencing a Print work or a work not retrieved from the Web, click No."});
             referencequestions.Add(new ReferenceQuestion {  ReferenceQuestionId=303, FormatVersionId=0, Prompt="Are you referencing an e-book?", Help="An e-book is a book converted to a digital format and downloaded to a hand-held device.<br/><br/>Ex.: Kindle file    Nook file   PDF file  EPUB file"});
+            referencequestions.Add(new ReferenceQuestion {  ReferenceQuestionId=4, FormatVersionId=6, Prompt="Does this article cover more than one page?", Help="Most of the time, the article will be more than one page. In the rare case that it is completely on one page, then answer No to this question. <br/><br/>Otherwise answer Yes."});
+            referencequestions.Add(new ReferenceQuestion {  ReferenceQuestionId=10, FormatVersionId=6, Prompt="Is there a publication date?", Help="The date can be found on the copyright page of books, the cover of magazines and newspapers, or on the web page itself.<br/><br/>If there is a publication date, then answer Yes. <br/><br/>If there is no publication date, then answer No."});
+            referencequestions.Add(new ReferenceQuestion {  ReferenceQuestionId=20, FormatVersionId=6, Prompt="Is this book an edition?", Help="If this book is an edition and is the edition relevant to the reference, click Yes. <br/><br/>If not, click No."});
+            referencequestions.Add(new ReferenceQuestion {  ReferenceQuestionId=28, FormatVersionId=6, Prompt="Is there an issue number?", Help="If there is an issue number, click Yes. <br/><br/>If not, click No."});
             return referencequestions;
         } 
     }

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Dynamic;
 using Newtonsoft.Json;
 using System.Globalization;
+using Version = CALDATRO.Model.Version;
 
 namespace CALDATRO.Engine
 {

@@ -1,3 +1,4 @@
+using CALDATRO.Model;
 using System.Collections.Generic;
 
 namespace CALDATRO.Engine

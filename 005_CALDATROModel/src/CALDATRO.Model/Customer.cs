@@ -31,6 +31,8 @@ namespace CALDATRO.Model
 
         public CustomerProducts CustomerProducts { get; set; }
 
+        public LocalInfo LocalInfo { get; set; }
+
         public String FullName
         {
             get

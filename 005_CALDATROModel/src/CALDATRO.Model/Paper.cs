@@ -117,11 +117,17 @@ namespace CALDATRO.Model
             }
         }
 
+        private String _displayName;
+
         public String DisplayName
         {
             get
             {
-                return String.IsNullOrEmpty(this.Title) ? this.FileName : this.Title;
+                return this._displayName ?? (String.IsNullOrEmpty(this.Title) ? this.FileName : this.Title);
+            }
+            set
+            {
+                this._displayName = value;
             }
         }
 

@@ -92,7 +92,18 @@ namespace CALDATRO.Model
 
         public String Value { get; set; }
 
-        public Boolean? ValueBool { get; set; }
+        public Boolean? ValueBool
+        {
+            get
+            {
+                if (String.IsNullOrEmpty(Value))
+                {
+                    return null;
+                }
+
+                return Convert.ToBoolean(Value);
+            }
+        }
     }
 
     public class ReferenceRuleDataName

@@ -8,6 +8,7 @@ namespace CALDATRO.Model
         public ReferenceType()
         {
             this.LookupWords = "";
+            this.DisplayHelp = "";
             this.PrintOnReferencePage = true;
             this.Children = new List<ReferenceType>();
         }
@@ -23,6 +24,8 @@ namespace CALDATRO.Model
         public Boolean IsTerminal { get; set; }
 
         public String DisplayName { get; set; }
+
+        public String DisplayHelp { get; set; }
 
         public String LookupWords { get; set; } // "/word/" tokens
 

@@ -511,7 +511,7 @@ namespace CALDATRO.Model
             Chicago = 3,
             Apa = APA,
             Abd4Legacy = 4,
-            Abd5 = 5
+            Abd5 = MLA
         }
 
         public enum PaperFormatVersion
@@ -523,7 +523,7 @@ namespace CALDATRO.Model
             Chicago15AuthorDate = 4,
             Chicago15NoteBibliography = 5,
             MLA8 = 6,
-            APA1 = APA5,
+            APA1 = APA6,
             APA = APA6,
             Apa = APA6,
             ApaPaper = APA6,
@@ -539,7 +539,7 @@ namespace CALDATRO.Model
             LOC2014 = 8,
             Abd4Paper = 9,
             Abd4Online = 10,
-            Abd5 = 11
+            Abd5 = MLA8
         }
         
         public enum PaperSortOrder 
@@ -829,7 +829,7 @@ namespace CALDATRO.Model
             Question = 2,
             Names = 5,
             IdentifierNames = 6,
-            TextBox = 7
+            TextBox = 3
         }
 
         public enum ReferenceSpecialTx

@@ -598,7 +598,7 @@ namespace CALDATRO.Engine
 
                 foreach (string arg in args)
                 {
-                    if (arg.Substring(1, 6) != "CALDATRO") { throw new Exception("Incomplete Reference Data"); }
+                    if (arg.Substring(1, 8) != "CALDATRO") { throw new Exception("Incomplete Reference Data"); }
 
                     List<string> items = arg.Split(new string[] { DOC_SEPARATOR }, StringSplitOptions.None).ToList<string>();
                     items.Remove("");

@@ -68,7 +68,7 @@ namespace CALDATRO.Engine
         {
             //10/2/2012 - since TOC is no longer being used we do not know what format the paper is in except for its finished state.
             //to solve this we will bring back the entire format family all of which use the same paper styles
-            if (paperFormatVersion == Enums.PaperFormatVersion.MLA8)
+            if (paperFormatVersion == Enums.PaperFormatVersion.MLA7)
             {
                 paperFormatVersion = Enums.PaperFormatVersion.MLA;
             }

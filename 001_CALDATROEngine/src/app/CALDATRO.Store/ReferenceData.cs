@@ -1,3 +1,4 @@
+using CALDATRO.Model;
 using System;
 
 using CALDATRO.Engine;
@@ -5,9 +6,7 @@ using System.Threading.Tasks;
 using System.Reflection;
 using System.IO;
 
-namespace CALDATRO
-{
-    public partial class ReferenceData : Engine.IReferenceData
+    public partial class ReferenceData : IReferenceData
     {
         public Assembly GetAssembly(out string assemblystring)
         {
@@ -93,4 +92,3 @@ namespace CALDATRO
             return item;
         }
     }
-}
