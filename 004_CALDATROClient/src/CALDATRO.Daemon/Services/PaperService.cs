@@ -2,10 +2,9 @@ using System;
 using CALDATRO.Client.Repositories;
 using CALDATRO.Engine;
 using System.Collections.Generic;
-using Portable.Licensing;
 using System.Linq;
 using System.IO;
-using static CALDATRO.Engine.Enums;
+using static CALDATRO.Model.Enums;
 
 namespace CALDATRO.Client
 {
@@ -111,7 +110,7 @@ namespace CALDATRO.Client
 
             if (newPaper.LocalPaperID > 0)
             {
-                PaperOperations paperOperations = _context.PaperOperations;
+                IPaperOperations paperOperations = _context.PaperOperations;
                 paperOperations.CreatePaper(newPaper);
             }
 
@@ -297,7 +296,7 @@ namespace CALDATRO.Client
             IPaperRepository paperRepo = _context.RepositoryFactory.NewPaperRepository(_context);
             paperRepo.MarkPaperOpened(paper.LocalPaperID, DateTime.Now);
 
-            PaperOperations paperOperations = _context.PaperOperations;
+            IPaperOperations paperOperations = _context.PaperOperations;
             paperOperations.OpenPaper(paper);
         }  
 
@@ -1558,7 +1557,7 @@ namespace CALDATRO.Client
             Stream fileStream = _context.FileOperations.GetFile(filePath + "/" + fileName);
             string storageFileName = customerService.UploadFile(_context.License.CustomerID, "Papers/" + paperUID.ToString() + "/PreUpgrade", fileName.Replace("#",""), fileStream, true );
 
-            PaperUpgradeClient upgradeClient = _context.ClientFactory.NewPaperUpgradeClient(_context);
+            Clients.IPaperUpgradeClient upgradeClient = _context.ClientFactory.NewPaperUpgradeClient(_context);
             upgradeResult = upgradeClient.UpgradePaper(storageFileName, paperUID.ToString() );
 
             if (upgradeResult.Success)

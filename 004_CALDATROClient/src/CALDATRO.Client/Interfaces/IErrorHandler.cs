@@ -1,0 +1,9 @@
+using System;
+
+namespace CALDATRO.Client
+{
+    public interface IErrorHandler
+    {
+        void HandleException(Exception ex);
+    }
+}

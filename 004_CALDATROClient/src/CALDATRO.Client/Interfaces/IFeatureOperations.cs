@@ -1,0 +1,7 @@
+namespace CALDATRO.Client
+{
+    public interface IFeatureOperations
+    {
+        bool HasFeature(string name);
+    }
+}

@@ -1,0 +1,9 @@
+using CALDATRO.Model;
+
+namespace CALDATRO.Client
+{
+    public interface IPlatformOperations
+    {
+        Customer GetDefaultUserInfo();
+    }
+}

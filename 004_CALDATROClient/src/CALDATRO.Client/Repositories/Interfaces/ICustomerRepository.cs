@@ -1,0 +1,8 @@
+using CALDATRO.Model;
+
+namespace CALDATRO.Client.Repositories
+{
+    public interface ICustomerRepository : IRepository<Customer>
+    {
+    }
+}

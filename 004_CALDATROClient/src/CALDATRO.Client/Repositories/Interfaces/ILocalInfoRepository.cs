@@ -1,0 +1,8 @@
+using CALDATRO.Model;
+
+namespace CALDATRO.Client.Repositories
+{
+    public interface ILocalInfoRepository : IRepository<LocalInfo>
+    {
+    }
+}
