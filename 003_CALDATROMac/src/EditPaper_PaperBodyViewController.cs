@@ -7,8 +7,7 @@ using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
 using CALDATRO.Client;
-using CALDATRO.Enums;
-using CALDATRO.Mac.Library;
+using static CALDATRO.Model.Enums;
 using CALDATRO.Model;
 
 namespace CALDATRO.Mac

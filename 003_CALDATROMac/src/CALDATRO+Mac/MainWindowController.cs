@@ -109,7 +109,7 @@ namespace CALDATRO.Mac
             MainToolbar.Visible = false;
 
             PaperService paperService = new PaperService(PlatformExtensions.App.Context);
-            List<Paper> myPapers = paperService.GetPapers();
+            List<Paper> myPapers = paperService.GetPapers(Enums.PaperSortOrder.TitleASC);
             if (myPapers.Count > 0)
             {
                 _hasPapers = true;

@@ -1,7 +1,6 @@
 using AppKit;
 using Foundation;
 using System;
-using CALDATRO.Mac.Extensions;
 
 namespace CALDATRO.Mac {
 

@@ -76,7 +76,7 @@ namespace CALDATRO.Mac
         }
 
         // Only changes foreground color and font
-        public static NSButton StyleButton(NSButton btn, NSColor foregroundColor, string fontName, nfloat fontSize)
+        public static NSButton StyleButton(this NSButton btn, NSColor foregroundColor, string fontName, nfloat fontSize)
         {
             NSMutableAttributedString atts = new NSMutableAttributedString(btn.AttributedTitle);
 
@@ -87,7 +87,12 @@ namespace CALDATRO.Mac
             return btn;
         }
 
-        public static NSButton StyleLinkButton(NSButton button)
+        public static NSButton StyleButton(this NSButton btn, NSColor foregroundColor, string fontName)
+        {
+            return StyleButton(btn, foregroundColor, fontName, 14);
+        }
+
+        public static NSButton StyleLinkButton(this NSButton button)
         {
             NSMutableAttributedString atts = new NSMutableAttributedString(button.AttributedTitle);
 

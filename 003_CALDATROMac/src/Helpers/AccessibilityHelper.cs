@@ -11,7 +11,7 @@ namespace CALDATRO.Mac
 		static extern void objc_msgSend (IntPtr handle, IntPtr selector, IntPtr label);
 
 		public static void SetAccessibilityLabel(this NSView view, string value) {
-			objc_msgSend (view.Handle, new Selector ("setAccessibilityLabel:").Handle, new NSString (value).Handle);
+			view.AccessibilityLabel = value;
 		}
 	}
 }

@@ -55,7 +55,7 @@ namespace CALDATRO.Mac
 			return textToTrim;
 		}
 
-		protected static string RunScript(string scriptName, string scriptCode, Stream document, string documentName)
+		protected static string RunScript(string scriptName, string scriptCode, Stream document = null, string documentName = "")
 		{
 			if (UseWord2011(PlatformExtensions.App.Context.WordVersions))
 			{

@@ -3,10 +3,8 @@ using System.Linq;
 using Foundation;
 using AppKit;
 using CALDATRO.Model;
-using CALDATRO.Mac.Library;
 using System.Xml.Serialization;
 using Figure = CALDATRO.Model.Figure;
-using CALDATRO.Mac.Operations;
 
 namespace CALDATRO.Mac
 {

@@ -31,6 +31,8 @@ namespace CALDATRO.Model
 
         public int LocalPaperID { get; set; }
 
+        public int DesktopPaperID { get; set; }
+
         public Guid PaperUniqueID { get; set; }
 
         public int CustomerID { get; set; }
@@ -108,6 +110,8 @@ namespace CALDATRO.Model
         //convenience properties
 
         public Boolean FileExists { get; set; }
+
+        public String PaperTypeString { get; set; }
 
         public String FullFilePath
         {

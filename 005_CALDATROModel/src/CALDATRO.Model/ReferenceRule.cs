@@ -67,6 +67,19 @@ namespace CALDATRO.Model
 
         public String Data { get; set; }
 
+        public Boolean? DataBool
+        {
+            get
+            {
+                if (String.IsNullOrEmpty(Data))
+                {
+                    return null;
+                }
+
+                return Data == "1" || Data.Equals("true", StringComparison.OrdinalIgnoreCase);
+            }
+        }
+
         public String PromptText { get; set; }
 
         public String HelpText { get; set; }

@@ -18,6 +18,13 @@ namespace ObjCRuntime {
 		static internal partial class SDActionArity1V0 {
 			static DActionArity1V0 a;
 			internal readonly static DActionArity1V0 Handler = (DActionArity1V0) Invoke;
+
+			[MonoPInvokeCallback (typeof (DActionArity1V0))]
+			static unsafe void Invoke (IntPtr block, IntPtr obj) {
+				var del = BlockLiteral.GetTarget<global::System.Action<NSError>> (block);
+				if (del != null)
+					del (Runtime.GetNSObject<NSError> (obj));
+			}
 		}
 
 		internal unsafe class NIDActionArity1V0 {

@@ -46,7 +46,7 @@ end tell";
 
 			myScript = myScript.Replace("@WordAppPath", GetWordAppPath(PlatformExtensions.App.Context.WordVersions));
 			myScript = myScript.Replace("@ReferenceUniqueID", ConvertUniqueID(myRef.ReferenceUniqueID));
-			myScript = myScript.Replace("@PaperFormat", ((CALDATRO.Enums.PaperFormatType)myRef.FormatID).ToString());
+			myScript = myScript.Replace("@PaperFormat", ((CALDATRO.Model.Enums.PaperFormatType)myRef.FormatID).ToString());
 
 			RunScript(MethodInfo.GetCurrentMethod().DeclaringType.Name, myScript);
 

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using CALDATRO.Client;
-using CALDATRO.Engine.Networking;
 using CALDATRO.Model;
-using CALDATRO.Model.Events;
 
 namespace CALDATRO.Mac.AppleScripts
 {

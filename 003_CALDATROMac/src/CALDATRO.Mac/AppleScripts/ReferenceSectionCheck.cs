@@ -61,8 +61,8 @@ end tell";
 			myScript = myScript.Replace("@WordAppPath", GetWordAppPath(PlatformExtensions.App.Context.WordVersions));
 			myScript = myScript.Replace("@PaperPath", GetFilePathForWordVersion(PlatformExtensions.App.Context.WordVersions, myPaper.FullFilePath));
 
-			if (myPaper.PaperTemplate.PaperType == CALDATRO.Enums.PaperType.Citation ||
-				myPaper.PaperTemplate.PaperType == CALDATRO.Enums.PaperType.OffTemplateCitation)
+			if (myPaper.PaperTemplate.PaperType == CALDATRO.Model.Enums.PaperType.Citation ||
+				myPaper.PaperTemplate.PaperType == CALDATRO.Model.Enums.PaperType.OffTemplateCitation)
 			{
 				//there's no ref section in citation only papers, so don't bother
 				return;

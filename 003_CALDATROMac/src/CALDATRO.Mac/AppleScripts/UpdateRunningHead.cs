@@ -2,9 +2,7 @@ using System;
 using System.Reflection;
 using AppKit;
 using CALDATRO.Client;
-using CALDATRO.Engine.Networking;
 using CALDATRO.Model;
-using CALDATRO.Model.Events;
 
 namespace CALDATRO.Mac.AppleScripts
 {

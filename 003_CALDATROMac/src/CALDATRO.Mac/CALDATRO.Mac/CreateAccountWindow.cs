@@ -2,7 +2,6 @@ using System;
 
 using Foundation;
 using AppKit;
-using CALDATRO.Model.BLL;
 using CALDATRO.Client;
 
 namespace CALDATRO.Mac

@@ -3,7 +3,6 @@ namespace CALDATRO.Mac
 	using AppKit;
     using Engine;
     using Model;
-    using Utility;
 
     public interface IHomeReferenceWizardItemViewController
     {

@@ -4,7 +4,7 @@ using System.Linq;
 using AppKit;
 using Foundation;
 using CALDATRO.Client;
-using CALDATRO.Enums;
+using static CALDATRO.Model.Enums;
 using CALDATRO.Model;
 
 namespace CALDATRO.Mac

@@ -1,4 +1,5 @@
 using System;
+using Models = CALDATRO.Model;
 
 namespace CALDATRO.Mac.AppleScripts
 {

@@ -1,4 +1,5 @@
 using System;
+using Models = CALDATRO.Model;
 using System.Collections.Generic;
 
 namespace CALDATRO.Mac.AppleScripts

@@ -3,11 +3,9 @@ using System.IO;
 using System.Reflection;
 using CALDATRO.Model;
 using Serilog;
-using AppleScriptSlim;
 using Mindscape.Raygun4Net.Xamarin.Mac;
 using Newtonsoft.Json;
 using CALDATRO.Mac;
-using CALDATRO.Mac.Data;
 
 namespace CALDATRO.Mac.AppleScripts {
 	public class OpenPaper : BaseAppleScript {

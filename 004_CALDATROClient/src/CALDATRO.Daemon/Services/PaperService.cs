@@ -267,6 +267,7 @@ namespace CALDATRO.Client
 
 				paper.PaperTemplate = paperTemplateEngine.GetPaperTemplate(paper.PaperType);
                 paper.DisplayName = paperEngine.GetPaperDisplayName(paper);
+                paper.PaperTypeString = paperEngine.GetPaperTypeString(paper.PaperType);
             }
 
             string output = "";

@@ -1,5 +1,5 @@
 using AppKit;
-using Enums;
+using static CALDATRO.Model.Enums;
 using Foundation;
 using CALDATRO.Client;
 using System;

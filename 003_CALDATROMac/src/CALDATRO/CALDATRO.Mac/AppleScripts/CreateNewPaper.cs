@@ -1,14 +1,7 @@
 using System;
 using System.Reflection;
 using AppKit;
-using Enums = CALDATRO.Client.Enums;
 using Foundation;
-using CALDATRO.Client.Helpers;
-using CALDATRO.Client.Windows.Interface;
-using CALDATRO.Client.Windows.Viewmodel;
-using CALDATRO.Client.Resources;
-using Styles = CALDATRO.Client.Styles;
-using CALDATRO.Mac.Windows;
 
 namespace CALDATRO.Mac.AppleScripts
 {

@@ -5,7 +5,7 @@ using Foundation;
 using AppKit;
 using CoreText;
 using CoreGraphics;
-using Enums;
+using static CALDATRO.Model.Enums;
 
 namespace CALDATRO.Mac
 {

@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using CALDATRO.Client.Mac.Helpers;
 using CALDATRO.Model;
-using PlatformExtensions;
+using static CALDATRO.Mac.PlatformExtensions;
 
 namespace CALDATRO.Mac.AppleScripts
 {

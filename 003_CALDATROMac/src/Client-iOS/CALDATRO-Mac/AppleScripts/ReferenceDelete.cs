@@ -1,7 +1,6 @@
 using System;
-using CALDATRO.Client.Mac.Helpers;
 using CALDATRO.Model;
-using PlatformExtensions;
+using static CALDATRO.Mac.PlatformExtensions;
 
 namespace CALDATRO.Mac.AppleScripts
 {

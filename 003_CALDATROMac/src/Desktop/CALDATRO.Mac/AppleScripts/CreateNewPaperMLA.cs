@@ -1,12 +1,11 @@
 using System;
 using System.Xml.Serialization;
-using CALDATRO.MacUI;
 using System.Reflection;
 using CALDATRO.Mac.AppleScripts;
 using CALDATRO.Client;
-using CALDATRO.Client.Classes.Singletons;
 using SQLite;
-using CALDATRO.Client.Classes.Enums;
+using static CALDATRO.Mac.PlatformExtensions;
+using static CALDATRO.Model.Enums;
 
 namespace CALDATRO.Mac.AppleScripts
 {

@@ -1,9 +1,8 @@
 using System;
 using System.Reflection;
 using MonoDevelop.MacInterop;
-using CALDATRO.MacUI;
 using CALDATRO.Client;
-using CALDATRO.Client.Classes.Singletons;
+using static CALDATRO.Mac.PlatformExtensions;
 
 namespace CALDATRO.Mac.AppleScripts
 {

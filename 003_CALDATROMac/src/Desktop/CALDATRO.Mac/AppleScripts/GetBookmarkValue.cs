@@ -3,11 +3,8 @@ using MonoDevelop.MacInterop;
 using Foundation;
 using AppKit;
 using System.Xml.Serialization;
-using CALDATRO.Client.Classes.Enums;
-using CALDATRO.MacUI;
 using CALDATRO.Client;
-using CALDATRO.Client.Classes.Singletons;
-using CALDATRO.Client.Classes;
+using static CALDATRO.Mac.PlatformExtensions;
 
 namespace CALDATRO.Mac.AppleScripts
 {

@@ -1,7 +1,6 @@
 using System;
-using CALDATRO.MacUI;
 using CALDATRO.Client;
-using CALDATRO.Client.Classes.Singletons;
+using static CALDATRO.Mac.PlatformExtensions;
 
 namespace CALDATRO.Mac.AppleScripts
 {

@@ -1,8 +1,8 @@
 using System;
 using MonoDevelop.MacInterop;
 using CALDATRO.Client;
-using CALDATRO.Client.Classes.Singletons;
-using CALDATRO.Client.Classes.Enums;
+using static CALDATRO.Mac.PlatformExtensions;
+using static CALDATRO.Model.Enums;
 
 namespace CALDATRO.Mac.AppleScripts
 {

@@ -1,7 +1,7 @@
 using System;
 using MonoDevelop.MacInterop;
 using CALDATRO.Client;
-using CALDATRO.Client.Classes.Singletons;
+using static CALDATRO.Mac.PlatformExtensions;
 
 namespace CALDATRO.Mac.AppleScripts
 {

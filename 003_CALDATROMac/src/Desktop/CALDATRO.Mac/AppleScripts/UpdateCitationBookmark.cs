@@ -1,9 +1,8 @@
 using System;
 using MonoDevelop.MacInterop;
-using CALDATRO.Client.Classes.Singletons;
-using CALDATRO.MacUI;
 using CALDATRO.Client;
 using System.Reflection;
+using static CALDATRO.Mac.PlatformExtensions;
 
 namespace CALDATRO.Mac.AppleScripts
 {

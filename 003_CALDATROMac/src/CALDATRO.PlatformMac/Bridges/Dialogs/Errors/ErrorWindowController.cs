@@ -8,7 +8,6 @@ using Mindscape.Raygun4Net;
 using Mindscape.Raygun4Net.Messages;
 
 using CALDATRO.Client;
-using CALDATRO.Client.AppleScriptFactories;
 using CALDATRO.Model;
 
 namespace CALDATRO.Mac

@@ -8,7 +8,7 @@ using CALDATRO.Model;
 using ObjCRuntime;
 using System.Xml.Serialization;
 using CoreGraphics;
-using Enums;
+using static CALDATRO.Model.Enums;
 
 namespace CALDATRO.Mac
 {

@@ -1,15 +1,13 @@
 using System;
 using Foundation;
 using AppKit;
-using CALDATRO.Enums;
+using static CALDATRO.Model.Enums;
 using Mindscape.Raygun4Net;
 using System.Collections.Generic;
 using static CALDATRO.Mac.MainWindowController;
 using CALDATRO.Client;
 using System.Linq;
-using CALDATRO.LocatePaper;
 using static AppKit.NSTableView;
-using static CALDATRO.Enums.Enums;
 
 namespace CALDATRO.Mac
 {

@@ -3,7 +3,8 @@ using System;
 using AppKit;
 using CoreAnimation;
 using Foundation;
-using Enums;
+using static CALDATRO.Model.Enums;
+using TimeZone = System.TimeZone;
 using CALDATRO.Client;
 
 namespace CALDATRO.Mac
