@@ -29,6 +29,12 @@ namespace AppKit
 
         public NSApplicationDelegate Delegate { get; set; }
 
+        // The windows shown and not closed since, in the order they were shown.
+        public NSWindow[] Windows
+        {
+            get { return NSWindow.Open.ToArray(); }
+        }
+
         // There is no native application to set up here.
         public static void Init()
         {
@@ -117,6 +123,7 @@ namespace AppKit
                     try
                     {
                         _window = NibLoader.CreateNibObject<NSWindow>(_windowNibName);
+                        _window.WindowController = this;
                         NibLoader.Load(this, _window);
                         WindowDidLoad();
                     }
@@ -232,7 +239,11 @@ namespace AppKit
         {
         }
 
+        internal static readonly List<NSWindow> Open = new List<NSWindow>();
+
         public string Title { get; set; }
+
+        public NSWindowController WindowController { get; internal set; }
 
         public NSWindowStyle StyleMask { get; set; }
 
@@ -317,6 +328,8 @@ namespace AppKit
         public void MakeKeyAndOrderFront(NSObject sender)
         {
             IsVisible = true;
+            Open.Remove(this);
+            Open.Add(this);
             Output.Show(string.IsNullOrEmpty(Title) ? GetType().Name : Title);
         }
 
@@ -324,6 +337,7 @@ namespace AppKit
         public virtual void Close()
         {
             IsVisible = false;
+            Open.Remove(this);
             Selectors.Send(WeakDelegate, "windowWillClose:", NSNotification.FromName("NSWindowWillCloseNotification", this, null));
         }
     }

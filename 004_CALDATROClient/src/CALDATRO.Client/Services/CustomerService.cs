@@ -209,7 +209,7 @@ namespace CALDATRO.Client
             }
         }
 
-        private void StoreLicense(LoginResult result, string token)
+        internal void StoreLicense(LoginResult result, string token)
         {
             Customer customer = result.Customer;
             _context.DebugLog.LogMessage("StoreLicense: [" + customer.CustomerID.ToString() + "]");
