@@ -704,8 +704,7 @@ namespace CALDATRO.Mac
             SetWindowPostionAndSize(ScreenMode.Document, true);
             Window.ContentView.Superview.AddSubview(fakePaperHeader);
 
-            PaperOperations myOps = new PaperOperations();
-            myOps.OpenPaper(paper);
+            new PaperService(PlatformExtensions.App.Context).OpenPaper(paper);
             
             if(true == isImport)
             {

@@ -71,7 +71,7 @@ namespace CALDATRO.Mac
 				ImportPaperWindowController importWindow = new ImportPaperWindowController();
 				importWindow.Window.Center();
 				importWindow.Window.MakeKeyAndOrderFront(this);
-				importWindow.StartImport(openPanel.Filename, Path.GetFileName(openPanel.Filename));
+				importWindow.StartImport(Path.GetDirectoryName(openPanel.Filename), Path.GetFileName(openPanel.Filename));
 			}
 		}
 

@@ -615,7 +615,7 @@ namespace CALDATRO.Client
 
                 if (paperTemplate.IncludeTitlePage)
                 {
-                    if (paperTemplate.FormatType == Enums.PaperFormatType.MLA)
+                    if (paperTemplate.FormatType == Enums.PaperFormatType.APA)
                     {
                         if (_context.PaperOperations.BookmarkExists(paper, "bmTitlePageTitle"))
                         {
