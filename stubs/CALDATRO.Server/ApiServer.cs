@@ -21,10 +21,16 @@ namespace CALDATRO.Server
 
         private readonly WebApplication _app;
 
-        private ApiServer(WebApplication app)
+        private ApiServer(WebApplication app, ServerStore store)
         {
             _app = app;
+            Store = store;
         }
+
+        /// <summary>
+        /// What the server has kept (for reading what the program sent).
+        /// </summary>
+        public ServerStore Store { get; private set; }
 
         /// <summary>
         /// The address the server listens on (with the port it was given when asked for port 0).
@@ -39,7 +45,7 @@ namespace CALDATRO.Server
         /// </summary>
         public static void Run(string[] args)
         {
-            Build(args, false).Run();
+            Build(args, false, new ServerStore()).Run();
         }
 
         /// <summary>
@@ -47,9 +53,10 @@ namespace CALDATRO.Server
         /// </summary>
         public static ApiServer Start(string url)
         {
-            WebApplication app = Build(new string[] { "--urls", url }, true);
+            ServerStore store = new ServerStore();
+            WebApplication app = Build(new string[] { "--urls", url }, true, store);
             app.StartAsync().GetAwaiter().GetResult();
-            return new ApiServer(app);
+            return new ApiServer(app, store);
         }
 
         public void Dispose()
@@ -58,7 +65,7 @@ namespace CALDATRO.Server
             _app.DisposeAsync().AsTask().GetAwaiter().GetResult();
         }
 
-        private static WebApplication Build(string[] args, bool quiet)
+        private static WebApplication Build(string[] args, bool quiet, ServerStore store)
         {
             WebApplicationBuilder builder = WebApplication.CreateBuilder(args);
             if (quiet)
@@ -67,7 +74,6 @@ namespace CALDATRO.Server
             }
 
             WebApplication app = builder.Build();
-            ServerStore store = new ServerStore();
 
             app.MapPost("/activation", () =>
                 Json(Refusal(Enums.LoginStatus.Unauthorized, "Sign-in is not available: " + NoLicence), StatusCodes.Status401Unauthorized));

@@ -48,6 +48,20 @@ namespace CALDATRO.Server
             _news.Add(welcome);
         }
 
+        /// <summary>
+        /// The support conversations opened, in order.
+        /// </summary>
+        public List<JObject> Conversations
+        {
+            get
+            {
+                lock (_lock)
+                {
+                    return _conversations.ToList();
+                }
+            }
+        }
+
         public bool RecordPasswordReset(string email)
         {
             if (email == null || !EmailFormat.IsMatch(email.Trim()))

@@ -1659,6 +1659,7 @@ namespace AppKit
                         if (value != null)
                         {
                             property.SetValue(target, value);
+                            NibContents.Fill(property.Name, value);
                             made.Add(value);
                         }
                     }
@@ -1740,6 +1741,42 @@ namespace AppKit
                 return ctor.Invoke(BindingFlags.DoNotWrapExceptions, null, new object[] { new NSCoder() }, null);
             }
             return null;
+        }
+    }
+
+    // What the program's nibs give the outlets the code reads, by outlet name: the items of the pop-up
+    // buttons (each item's title and tag; a header or a separator has tag 0) and the buttons' images.
+    internal static class NibContents
+    {
+        private static readonly Dictionary<string, (string Title, int Tag)[]> Menus = new Dictionary<string, (string, int)[]>
+        {
+            { "drpPaperTypeSelection", new[] { ("Create a New Paper", 0), ("APA", 0), ("APA 6 Research Paper", 1), ("APA 6 Discussion Post", 2), ("MLA", 0), ("MLA 8 Research Paper", 3), ("MLA 8 Discussion Post", 4) } },
+            { "drpReferenceTypeSelection", new[] { ("Create a New Reference", 0), ("", 0), ("APA 6 Reference", 1), ("", 0), ("MLA 8 Reference", 2) } },
+            { "drpSort", new[] { ("Title", 1), ("APA/MLA", 2), ("Status", 3), ("Last Modified", 4) } }
+        };
+
+        private static readonly Dictionary<string, string> Images = new Dictionary<string, string>
+        {
+            { "btnHelp", "btnHelpGrey" }, { "btnBackHome", "btnBackHome" }
+        };
+
+        public static void Fill(string outlet, NSObject value)
+        {
+            (string Title, int Tag)[] items;
+            string image;
+            NSPopUpButton popUp = value as NSPopUpButton;
+            if (popUp != null && Menus.TryGetValue(outlet, out items))
+            {
+                foreach ((string title, int tag) in items)
+                {
+                    popUp.Cell.Menu.AddItem(new NSMenuItem(title) { Tag = tag });
+                }
+                popUp.SelectItem(popUp.Items()[0]);
+            }
+            else if (value is NSButton && Images.TryGetValue(outlet, out image))
+            {
+                ((NSButton)value).Image = NSImage.ImageNamed(image);
+            }
         }
     }
 

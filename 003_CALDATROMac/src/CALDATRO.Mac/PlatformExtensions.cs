@@ -129,7 +129,14 @@ namespace CALDATRO.Mac
 
         public static void Sync()
         {
-            new SyncService(App.Context).Sync(App.Context.License.CustomerID, true);
+            try
+            {
+                new SyncService(App.Context).Sync(App.Context.License.CustomerID, true);
+            }
+            catch (System.Net.Http.HttpRequestException ex)
+            {
+                LogMessage("SyncFailed: " + ex.Message);
+            }
         }
     }
 }

@@ -32,9 +32,6 @@ namespace CALDATRO.Mac
         {
             //Store Type
             _result = result;
-
-            //Show Message
-            MessageLabel.StringValue = result.Message;
         }
 
 		public override void AwakeFromNib ()
@@ -47,6 +44,9 @@ namespace CALDATRO.Mac
 			Window.TitlebarAppearsTransparent = true;
 			Window.MovableByWindowBackground = true;
 			Window.BackgroundColor = NSColor.White;
+
+            //Show Message
+            MessageLabel.StringValue = _result.Message;
 		}
 		//strongly typed window accessor
 		public new KillVersionWindow Window {

@@ -190,7 +190,7 @@ namespace CALDATRO.Mac
 
 				case Enums.LoginStatus.NoLicenseType:
 				case Enums.LoginStatus.NoLicenseKey:
-					PlatformExtensions.ShowAlert("Error", "Sorry, it looks like this license\u0007ctivation is not valid");
+					PlatformExtensions.ShowAlert("Error", "Sorry, it looks like this license/activation is not valid");
 
 					Close();
 					break;

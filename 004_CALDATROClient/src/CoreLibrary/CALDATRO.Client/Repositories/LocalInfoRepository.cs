@@ -40,7 +40,7 @@ namespace CALDATRO.Client.Repositories
         public void Update(LocalInfo entity)
         {
 
-            string updateQuery = "UPDATE LocalInfo SET LastSyncDate = '" + entity.LastSyncDate.ToString("yyyy-MM-dd HH:mm:ss.sss") + "', " +
+            string updateQuery = "UPDATE LocalInfo SET LastSyncDate = '" + entity.LastSyncDate.ToString("yyyy-MM-dd HH:mm:ss.fff") + "', " +
                                                        "LastSupportUpdatePrompt = '" + entity.LastSupportUpdatePrompt.ToString("yyyy-MM-dd HH:mm:ss.sss") + "' " +
                                                        "WHERE CustomerID = " + _appContext.License.CustomerID;
 
