@@ -77,6 +77,9 @@ namespace AppKit
         {
         }
 
+        // A view controller's view has the controller as its next responder, as in AppKit.
+        public NSResponder NextResponder { get; set; }
+
         public virtual void KeyUp(NSEvent theEvent)
         {
         }
@@ -192,6 +195,7 @@ namespace AppKit
                     try
                     {
                         _view = NibLoader.CreateNibObject<NSView>(NibName);
+                        _view.NextResponder = this;
                         NibLoader.Load(this, _view);
                         ViewDidLoad();
                     }
@@ -1632,12 +1636,14 @@ namespace AppKit
         }
 
         // Gives each [Outlet] of the owner and of the nib's top object that is still null a new instance
-        // of its declared type, then sends AwakeFromNib to the objects made and to the owner.
+        // of its declared type, with what NibContents says the nib puts in it, then sends AwakeFromNib to the
+        // objects made and to the owner.
         public static void Load(NSObject owner, NSObject topObject)
         {
             List<NSObject> made = new List<NSObject>();
             ConnectOutlets(topObject, made);
             ConnectOutlets(owner, made);
+            NibContents.Connect(owner);
             made.Add(topObject);
             foreach (NSObject obj in made)
             {
@@ -1658,6 +1664,7 @@ namespace AppKit
                         NSObject value = Create(property.PropertyType) as NSObject;
                         if (value != null)
                         {
+                            NibContents.Fill(target, property.Name, value);
                             property.SetValue(target, value);
                             made.Add(value);
                         }

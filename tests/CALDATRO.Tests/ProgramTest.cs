@@ -82,7 +82,7 @@ namespace CALDATRO.Tests
         // Stores the licence through the code that a successful sign-in runs (the server refuses every sign-in).
         protected Customer SignIn()
         {
-            Customer customer = new Customer { CustomerID = 42, Email = "student@example.edu", FirstName = "Jane", LastName = "Doe" };
+            Customer customer = new Customer { CustomerID = 42, Email = "student@example.edu", FirstName = "Jane", LastName = "Doe", Institution = "State University" };
             customer.CustomerProducts.CALDATRODesktopRoleID = Enums.CALDATRODesktopRole.FullAccess;
             customer.CustomerProducts.SubscriptionExpirationDesktop = DateTime.Now.AddYears(1);
             customer.CustomerSettings.DefaultFilePath = Path.Combine(Home, "Papers");

@@ -67,6 +67,7 @@ namespace CALDATRO.Engine
 		{
 			LoadReferenceType(referenceTypeId);
 			LoadRules();
+			UpdateReference();
 		}
 
 		public ReferenceWizard(Reference reference)

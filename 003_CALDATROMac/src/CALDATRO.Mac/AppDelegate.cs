@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using AppKit;
+using CALDATRO.Client;
 using Foundation;
 
 namespace CALDATRO.Mac
@@ -78,7 +79,11 @@ namespace CALDATRO.Mac
 		private void RefreshReferencePage()
 		{
 			var paper = Context.MainWindowController.CurrentPaper();
-			var warning = new ManualEditReferenceWarningViewController(paper, ManualEditReferenceWarningViewController.NextStep.RefreshReferences, null);
+			NSViewController warning = new ManualEditReferenceWarningViewController(paper, ManualEditReferenceWarningViewController.NextStep.RefreshReferences, null);
+			if (new PaperService(Context).HasAnnotations(paper))
+			{
+				warning = new RefSectionManualEditWarningViewController(paper, MainWindowController.ManualEditType.Annotation);
+			}
 			Context.MainWindowController.Window.ContentView.AddSubview(warning.View);
 		}
 

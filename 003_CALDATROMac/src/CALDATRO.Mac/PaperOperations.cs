@@ -121,6 +121,7 @@ namespace CALDATRO.Mac
 
 		public bool HasManuallyEnteredReferences(Paper myPaper)
 		{
+			myPaper.PaperTemplate = myPaper.PaperTemplate ?? new Engine.PaperTemplateEngine().GetPaperTemplate(myPaper.PaperType);
 			return AppleScripts.HasManuallyEnteredReferences.Execute(myPaper);
 		}
 

@@ -19,6 +19,7 @@ namespace CALDATRO.Model
             this.CreatedOnLicenseID = "";
             this.CreatedInSessionID = "";
             this.MultiWorkValue = "";
+            this.ReferenceType = "";
             this.PrintOnReferencePage = true;
             this.Rules = new List<ReferenceRule>();
             this.RuleData = new List<ReferenceRuleData>();

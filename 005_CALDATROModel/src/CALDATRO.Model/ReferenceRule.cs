@@ -114,7 +114,7 @@ namespace CALDATRO.Model
                     return null;
                 }
 
-                return Convert.ToBoolean(Value);
+                return Value == "1" || Value.Equals("true", StringComparison.OrdinalIgnoreCase);
             }
         }
     }
@@ -129,12 +129,12 @@ namespace CALDATRO.Model
 
         public int ReferenceRuleID { get; set; }
 
-        public String FirstName { get; set; }
+        public String FirstName { get; set; } = "";
 
-        public String MiddleName { get; set; }
+        public String MiddleName { get; set; } = "";
 
-        public String LastName { get; set; }
+        public String LastName { get; set; } = "";
 
-        public String Identifier { get; set; }
+        public String Identifier { get; set; } = "";
     }
 }

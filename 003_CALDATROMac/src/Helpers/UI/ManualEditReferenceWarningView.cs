@@ -85,6 +85,9 @@ namespace CALDATRO.Mac
 				case NextStep.RefreshReferences:
 					var paperService = new PaperService (PlatformExtensions.App.Context);
 					paperService.RefreshReferencePage (_paper.LocalPaperID);
+					if (paperService.Errors.Exists (x => x.ErrorType == Enums.ErrorMessageType.ManuallyEnteredReferenceFound)) {
+						PlatformExtensions.App.Context.MainWindowController.Window.ContentView.AddSubview (new ManualEnteredReferenceWarningViewController (_paper).View);
+					}
 					break;
 				}
 			};

@@ -157,7 +157,7 @@ namespace CALDATRO.Mac
             }
             datasource.ReferenceTypes = types;
             tblMostCommonTypes.DataSource = datasource;
-            tblMostCommonTypes.Delegate = new Delegate_ReferenceType(this, datasource, MainWindowController.ReferenceTypeTabView.MostCommon);
+            tblMostCommonTypes.Delegate = new Delegate_ReferenceType(this, datasource, MainWindowController.ReferenceTypeTabView.MostCommon, false);
 
             var all = service.GetAllReferenceTypesForFormat(_formatVersion);
             var datasource2 = new tblReferenceTypesDataSource();
@@ -168,7 +168,7 @@ namespace CALDATRO.Mac
             }
             datasource2.ReferenceTypes = types2;
             tblAllReferences.DataSource = datasource2;
-            tblAllReferences.Delegate = new Delegate_ReferenceType(this, datasource2, MainWindowController.ReferenceTypeTabView.All);
+            tblAllReferences.Delegate = new Delegate_ReferenceType(this, datasource2, MainWindowController.ReferenceTypeTabView.All, false);
 
             var rService = new ReferenceService(PlatformExtensions.App.Context);
             var ru = rService.GetRecentlyUsedReferenceTypes((int) _formatVersion);
@@ -180,7 +180,7 @@ namespace CALDATRO.Mac
             }
             datasource3.ReferenceTypes = types3;
             tblRecentlyUsed.DataSource = datasource3;
-            tblRecentlyUsed.Delegate = new Delegate_ReferenceType(this, datasource3, MainWindowController.ReferenceTypeTabView.Recent);
+            tblRecentlyUsed.Delegate = new Delegate_ReferenceType(this, datasource3, MainWindowController.ReferenceTypeTabView.Recent, false);
         }
 
         [Action("SearchRefTypes:")]
@@ -199,7 +199,7 @@ namespace CALDATRO.Mac
             }
             datasource.ReferenceTypes = types;
             tblSearch.DataSource = datasource;
-            tblSearch.Delegate = new Delegate_ReferenceType(this, datasource, MainWindowController.ReferenceTypeTabView.Search);
+            tblSearch.Delegate = new Delegate_ReferenceType(this, datasource, MainWindowController.ReferenceTypeTabView.Search, false);
 
             if (refTypes.Count > 0)
             {

@@ -65,6 +65,10 @@ namespace CALDATRO.Mac
 
 
                 View.RemoveFromSuperview();
+                if (paperService.Errors.Exists(x => x.ErrorType == Enums.ErrorMessageType.ManuallyEnteredReferenceFound))
+                {
+                    PlatformExtensions.App.Context.MainWindowController.Window.ContentView.AddSubview(new ManualEnteredReferenceWarningViewController(_paper).View);
+                }
 
             };
         }
