@@ -105,6 +105,10 @@ namespace CALDATRO.Tests
                 window.Close();
             }
             AppleScript.Answer = null;
+            if (!((DebugLog)Context.DebugLog).LogPath.StartsWith(Home))
+            {
+                Directory.Delete(Home, true); // the program's log stays in the folder of the first start
+            }
         }
     }
 }
