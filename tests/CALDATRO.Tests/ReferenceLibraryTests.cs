@@ -206,6 +206,25 @@ namespace CALDATRO.Tests
         }
 
         [Fact]
+        public void AddingOrCreatingOverAManuallyEditedReferencePageWarnsFirst()
+        {
+            Paper paper = NewPaper();
+            InPaper(paper, Austen());
+            OpenReferences(paper);
+            ManualEdits = true;
+
+            Click(ReferencesTab, "btnAddRef");
+            Click(Shown<ManualEditReferenceWarningViewController>(Main.Window.ContentView), "btnEraseChanges");
+            Assert.NotNull(Shown<AddReferenceFromLibraryViewController>(ReferencesTab, "RefProcessHolder"));
+
+            Click(ReferencesTab, "btnCreateRef");
+            var warning = Shown<ManualEditReferenceWarningViewController>(Main.Window.ContentView);
+            Click(warning, "btnCancel");
+            Assert.Null(warning.View.Superview);
+            Assert.NotNull(Shown<AddReferenceFromLibraryViewController>(ReferencesTab, "RefProcessHolder"));
+        }
+
+        [Fact]
         public void RefreshWarnsThatItDeletesAnnotations()
         {
             Paper paper = NewPaper();

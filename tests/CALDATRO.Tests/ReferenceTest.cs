@@ -18,6 +18,7 @@ namespace CALDATRO.Tests
         // What Word answers about this test's document.
         protected bool ManualReferences;
         protected bool Annotations;
+        protected bool ManualEdits;
 
         protected readonly MainWindowController Main;
 
@@ -34,6 +35,10 @@ namespace CALDATRO.Tests
             if (script.Contains("return hasManualData"))
             {
                 return (script.Contains("text item delimiters") ? ManualReferences : Annotations) ? "true" : "false";
+            }
+            if (script.Contains("return hasEdited"))
+            {
+                return ManualEdits ? "true" : "false";
             }
             return script.Contains("return bookmarkPos") ? "120" : "";
         }

@@ -65,13 +65,27 @@ namespace CALDATRO.Mac
 			btnCreateRef.Activated += (a, c) => 
 			{
 				var paperservice = new PaperService(PlatformExtensions.App.Context);
-				CreateReference();
+				if (paperservice.HasManuallyEditedAReference(_paper))
+				{
+					PlatformExtensions.App.Context.MainWindowController.Window.ContentView.AddSubview(new ManualEditReferenceWarningViewController(_paper, ManualEditReferenceWarningViewController.NextStep.CreateReference, this).View);
+				}
+				else
+				{
+					CreateReference();
+				}
 				ReturnFocusToCALDATRO.Execute();
 			};
 			btnAddRef.Activated += (a, c) =>
 			{
 				var paperservice = new PaperService(PlatformExtensions.App.Context);
-				AddReferences();
+				if (paperservice.HasManuallyEditedAReference(_paper))
+				{
+					PlatformExtensions.App.Context.MainWindowController.Window.ContentView.AddSubview(new ManualEditReferenceWarningViewController(_paper, ManualEditReferenceWarningViewController.NextStep.AddReferences, this).View);
+				}
+				else
+				{
+					AddReferences();
+				}
 				ReturnFocusToCALDATRO.Execute();
 			};
 			PlatformExtensions.App.Context.DebugLog.LogMessage("ScreenView: Edit Paper-References ViewDidLoad");
