@@ -155,13 +155,13 @@ namespace CALDATRO.Tests
         {
             Paper paper = NewPaper();
             Reference austen = InPaper(paper, Austen());
-            Reference film = InPaper(paper, Library(774, (1, "Rick|Astley"), (3, "2009")));
+            Reference page = InPaper(paper, Library(262, (1, "Rick|Astley"), (3, "yes"), (4, "2009")));
             OpenReferences(paper);
             string sent = Sent(() => PlatformExtensions.App.AddAnnotationsMenu.PerformClick());
 
             Assert.Equal(2, Regex.Matches(sent, "set style of myRange to \"APA Annotation\"").Count);
             Assert.Contains("if exists(bookmark \"bmRef_" + austen.ReferenceUniqueID.Replace("-", "") + "\" of active document)", sent);
-            Assert.Contains("if exists(bookmark \"bmRef_" + film.ReferenceUniqueID.Replace("-", "") + "\" of active document)", sent);
+            Assert.Contains("if exists(bookmark \"bmRef_" + page.ReferenceUniqueID.Replace("-", "") + "\" of active document)", sent);
             Assert.True(PlatformExtensions.App.AddAnnotationsMenu.Enabled);
 
             Paper mla = NewPaper(Enums.PaperType.MLA8_Paper);

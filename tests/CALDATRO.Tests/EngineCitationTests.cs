@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using CALDATRO.Engine;
 using CALDATRO.Model;
@@ -7,9 +8,9 @@ namespace CALDATRO.Tests
 {
     public class EngineCitationTests
     {
-        private static Citation Cite(Reference reference, Enums.CitationType family)
+        private static Citation Cite(Reference reference, Enums.CitationType? family = null, Action<Citation> change = null)
         {
-            reference.CitationType = family;
+            reference.CitationType = family ?? reference.CitationType;
             Citation citation = new Citation
             {
                 Reference = reference,
@@ -23,24 +24,33 @@ namespace CALDATRO.Tests
                 GreekRomanPageNumber = "5", GreekRomanColumn = "b", GreekRomanLine = "3",
                 TimeBasedMediaMinutesStart = "1", TimeBasedMediaSecondsStart = "2", TimeBasedMediaMinutesEnd = "1", TimeBasedMediaSecondsEnd = "9"
             };
+            change?.Invoke(citation);
             return new CitationEngine("").GetCitation(citation);
         }
 
         [Theory]
-        [InlineData(false, Enums.CitationType.Standard, "(Smith & Doe, 2010, p. 5)")]
-        [InlineData(false, Enums.CitationType.APAChapterVerse, "Gen. 1:3 Smith & Doe")]
+        [InlineData(597, "(Smith & Doe, 2010, p. 5)", "")]
+        [InlineData(221, "Gen. 1:3 (<i>English Standard Version</i>)", "(Gen. 1:3)")]
+        [InlineData(774, "line 5 (Aristotle, trans. 1931)", "")]
+        [InlineData(634, "(Adams, 1876, to J. Adams, May 3)", "")]
+        [InlineData(356, "(Smith and Doe 5)", "")]
+        [InlineData(686, "(Shakespeare 1.2.3)", "")]
+        [InlineData(633, "(Dostoevsky 5; book 2)", "")]
+        [InlineData(362, "(Sandburg 2: 45)", "")]
+        [InlineData(687, "(Plato, 5.b.3)", "")]
+        [InlineData(517, "(<i>Casablanca</i> 00:01:02-09)", "")]
+        public void Citation_OfEachKindOfSource(int referenceTypeId, string expected, string subsequent)
+        {
+            Citation citation = Cite(EngineTestData.Sample(referenceTypeId));
+
+            Assert.Equal((expected, subsequent), (citation.Value, citation.SubsequentValue));
+        }
+
+        [Theory]
         [InlineData(false, Enums.CitationType.APANoPageOrVerse, "(Smith & Doe, 2010)")]
-        [InlineData(false, Enums.CitationType.APAClassical, "line 5 Smith & Doe, 2010")]
-        [InlineData(false, Enums.CitationType.APALetterCollection, "(Smith & Doe, 2010, to J. Adams, May 3)")]
-        [InlineData(true, Enums.CitationType.Standard, "(Smith and Doe 5)")]
-        [InlineData(true, Enums.CitationType.MLAVersePlaysPoems, "(Smith and Doe 1.2.3)")]
-        [InlineData(true, Enums.CitationType.MLAClassical, "(Smith and Doe 5; book 2)")]
         [InlineData(true, Enums.CitationType.MLASacredText, "(Smith and Doe, Gen. 1.3)")]
-        [InlineData(true, Enums.CitationType.MLAMultiVolume, "(Smith and Doe 2: 45)")]
         [InlineData(true, Enums.CitationType.MLAInterview, "(Smith and Doe)")]
-        [InlineData(true, Enums.CitationType.MLAGreekRoman, "(Smith and Doe, 5.b.3)")]
-        [InlineData(true, Enums.CitationType.MLATimeBasedMedia, "(Smith and Doe 00:01:02-09)")]
-        public void Citation_OfEachFamily(bool mla, Enums.CitationType family, string expected)
+        public void Citation_OfAFamilyNoReferenceTypeGives(bool mla, Enums.CitationType family, string expected)
         {
             Reference reference = mla ? EngineTestData.MlaBook(EngineTestData.TwoAuthors) : EngineTestData.ApaBook(EngineTestData.TwoAuthors);
 
@@ -48,9 +58,19 @@ namespace CALDATRO.Tests
         }
 
         [Fact]
+        public void Citation_OfALetterNotNamed_AndOfLinesOnly_LeavesThemOut()
+        {
+            Citation letter = Cite(EngineTestData.Sample(634), change: c => c.LetterSpecific = false);
+            Citation lines = Cite(EngineTestData.Sample(686), change: c => { c.VersePlayPoemAct = c.VersePlayPoemScene = ""; c.VersePlayPoemLine = "56-58"; });
+
+            Assert.Equal("(Adams, 1876)", letter.Value);
+            Assert.Equal(("(Shakespeare lines 56-58)", "(Shakespeare 56-58)"), (lines.Value, lines.SubsequentValue));
+        }
+
+        [Fact]
         public void MlaCitation_GivesTitleForSeveralWorksAndInitialsForSharedNames()
         {
-            Citation citation = Cite(EngineTestData.MlaBook(EngineTestData.TwoAuthors), Enums.CitationType.Standard);
+            Citation citation = Cite(EngineTestData.MlaBook(EngineTestData.TwoAuthors));
 
             Assert.Equal("(Smith and Doe, <i>The Art of Testing</i> 5)", citation.MultiWorkValue);
             Assert.Equal("(J. Smith and J. Doe 5)", citation.MultiAuthorValue);
@@ -61,7 +81,7 @@ namespace CALDATRO.Tests
         {
             string[][] three = { EngineTestData.TwoAuthors[0], EngineTestData.TwoAuthors[1], new[] { "Ann", "", "Roe" } };
 
-            Citation citation = Cite(EngineTestData.ApaBook(three), Enums.CitationType.Standard);
+            Citation citation = Cite(EngineTestData.ApaBook(three));
 
             Assert.Equal("(Smith, Doe, & Roe, 2010, p. 5)", citation.Value);
             Assert.Equal("(Smith et al., 2010, p. 5)", citation.SubsequentValue);
@@ -73,7 +93,7 @@ namespace CALDATRO.Tests
             Reference page = EngineTestData.Fill(262, EngineTestData.TwoAuthors,
                 new Dictionary<int, string> { { 4, "Stress in America" }, { 14, "http://www.apa.org/stress" } }, false).Reference;
 
-            Assert.Equal("(Smith & Doe, n.d., p. 5)", Cite(page, Enums.CitationType.Standard).Value);
+            Assert.Equal("(Smith & Doe, n.d., p. 5)", Cite(page).Value);
         }
     }
 }

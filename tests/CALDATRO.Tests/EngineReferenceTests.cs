@@ -36,16 +36,44 @@ namespace CALDATRO.Tests
         [Fact]
         public void StoredText_ReadsBackToTheSameReference()
         {
-            Reference stored = EngineTestData.Fill(634, EngineTestData.TwoAuthors,
-                new Dictionary<int, string> { { 3, "1993" }, { 15, "September 30" }, { 8, "Obesity affects status" }, { 9, "The Washington Post" }, { 12, "A1, A4" } }, true).Reference;
+            Reference stored = EngineTestData.Fill(60, EngineTestData.TwoAuthors,
+                new Dictionary<int, string> { { 3, "1993" }, { 8, "Obesity affects status" }, { 9, "Journal of Health" }, { 10, "7" }, { 11, "2" }, { 12, "10-19" } }, true, false).Reference;
 
             Reference read = new ReferenceEngine("").GetReference(stored.LegacyReferenceData);
 
-            Assert.Equal("Smith, J. A., & Doe, J. (1993, September 30). Obesity affects status. <i>The Washington Post</i>, pp. A1, A4.", read.Value);
+            Assert.Equal("Smith, J. A., & Doe, J. (1993). Obesity affects status. <i>Journal of Health, 7</i>(2), 10-19.", read.Value);
             Assert.Equal(stored.Value, read.Value);
-            Assert.Equal(634, read.ReferenceTypeID);
+            Assert.Equal(60, read.ReferenceTypeID);
             Assert.Equal(stored.LegacyReferenceData, read.LegacyReferenceData);
             Assert.Equal(2, read.RuleDataName.Count);
+        }
+
+        [Theory]
+        [InlineData(221, "<i>The Holy Bible: English Standard Version</i>. (2001). Wheaton, IL: Crossway Bibles.")]
+        [InlineData(774, "Aristotle. (1931). <i>Metaphysics</i> (W. D. Ross, Trans.). Oxford, England: Clarendon Press.")]
+        [InlineData(634, "Adams, A. (1876). <i>Familiar letters of John Adams and his wife Abigail Adams</i> (C. F. Adams, Ed.). New York, NY: Hurd and Houghton.")]
+        [InlineData(370, "Blackwell, E., & Conrod, P. J. (2003). <i>A five-dimensional measure of drinking motives</i>. Unpublished manuscript, Department of Psychology, University of British Columbia, Vancouver, Canada.")]
+        [InlineData(686, "Shakespeare, William. <i>Hamlet</i>. Edited by Barbara A. Mowat and Paul Werstine, Simon and Schuster, 1992.")]
+        [InlineData(633, "Dostoevsky, Fyodor. <i>Crime and Punishment</i>. Translated by Jessie Coulson, Oxford UP, 2008.")]
+        [InlineData(362, "Sandburg, Carl. <i>Abraham Lincoln: The War Years</i>. Harcourt, Brace, 1939. 4 vols.")]
+        [InlineData(687, "Plato. <i>The Republic</i>. Translated by Desmond Lee, Penguin Books, 2003.")]
+        public void SourceOfEachCitationKind_InItsStyle(int referenceTypeId, string expected)
+        {
+            Reference reference = EngineTestData.Sample(referenceTypeId);
+
+            Assert.Equal(expected, reference.Value);
+            Assert.Equal(expected, new ReferenceEngine("").GetReference(reference.LegacyReferenceData).Value);
+        }
+
+        [Fact]
+        public void AnswerNo_LeavesOutTheEditorOrTranslator_AndASubmittedManuscriptSaysSo()
+        {
+            Assert.Equal("Adams, A. (1876). <i>Familiar letters</i>. Boston, MA: Houghton.",
+                EngineTestData.Answer(634, (1, "Abigail||Adams"), (3, "1876"), (5, "Familiar letters"), (6, "no"), (13, "Boston, MA"), (15, "Houghton")).Value);
+            Assert.Equal("Milton, John. <i>Paradise Lost</i>. Penguin Books, 2003.",
+                EngineTestData.Answer(686, (1, "John||Milton"), (4, "Paradise Lost"), (6, "no"), (11, "Penguin Books"), (13, "2003")).Value);
+            Assert.Equal("Ting, J. Y. (2008). <i>Mental health help-seeking</i>. Manuscript submitted for publication.",
+                EngineTestData.Answer(370, (1, "Jennifer|Y.|Ting"), (3, "2008"), (5, "Mental health help-seeking"), (8, "yes")).Value);
         }
 
         [Fact]

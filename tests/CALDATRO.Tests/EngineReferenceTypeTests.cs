@@ -29,16 +29,17 @@ namespace CALDATRO.Tests
 
             Assert.Equal(new[] { "Books", "Periodicals", "Web and Media" }, all.Select(t => t.DisplayName));
             Assert.All(all, root => Assert.False(root.IsTerminal));
-            Assert.Equal(new[] { 356, 422, 630, 686 }, all[0].Children.Select(t => t.ReferenceTypeId));
+            Assert.Equal(new[] { 356, 422, 630, 686, 633, 362, 687 }, all[0].Children.Select(t => t.ReferenceTypeId));
             Assert.Equal(10, all.SelectMany(root => root.Children).Count(t => t.IsTerminal));
+            Assert.Equal(new[] { "Books", "Periodicals", "Web and Media", "Other Works" }, _engine.GetAllReferenceTypesForFormat(Enums.PaperFormatVersion.APA6).Select(t => t.DisplayName));
         }
 
         [Fact]
         public void Search_FindsTypesOfTheFormatByAnyPlainWord()
         {
-            var found = _engine.SearchReferenceTypes(Enums.PaperFormatVersion.APA6, " Journal youtube ");
+            var found = _engine.SearchReferenceTypes(Enums.PaperFormatVersion.APA6, " Journal bible ");
 
-            Assert.Equal(new[] { 60, 774 }, found.Select(t => t.ReferenceTypeId));
+            Assert.Equal(new[] { 60, 221 }, found.Select(t => t.ReferenceTypeId));
             Assert.Contains(597, _engine.SearchReferenceTypes(Enums.PaperFormatVersion.APA6, "book").Select(t => t.ReferenceTypeId));
             Assert.DoesNotContain(356, _engine.SearchReferenceTypes(Enums.PaperFormatVersion.APA6, "book").Select(t => t.ReferenceTypeId));
             Assert.Empty(_engine.SearchReferenceTypes(Enums.PaperFormatVersion.APA6, "zzz"));

@@ -93,7 +93,7 @@ namespace CALDATRO.Tests
         {
             NSOutlineView all = Draw(Outlet<NSOutlineView>(DashboardWizard(4), "tblAllReferences"), "ReferenceType");
             all.Delegate.ShouldSelectItem(all, all.ItemAtRow(2));
-            ReferenceType film = Choose(all, 5);
+            ReferenceType film = Choose(all, 4);
             Assert.Equal("Film", film.DisplayName);
             Main.ShowRefData(false, film);
 

@@ -533,6 +533,8 @@ namespace CALDATRO.Engine
             referencequestions.Add(new ReferenceQuestion {  ReferenceQuestionId=10, FormatVersionId=6, Prompt="Is there a publication date?", Help="The date can be found on the copyright page of books, the cover of magazines and newspapers, or on the web page itself.<br/><br/>If there is a publication date, then answer Yes. <br/><br/>If there is no publication date, then answer No."});
             referencequestions.Add(new ReferenceQuestion {  ReferenceQuestionId=20, FormatVersionId=6, Prompt="Is this book an edition?", Help="If this book is an edition and is the edition relevant to the reference, click Yes. <br/><br/>If not, click No."});
             referencequestions.Add(new ReferenceQuestion {  ReferenceQuestionId=28, FormatVersionId=6, Prompt="Is there an issue number?", Help="If there is an issue number, click Yes. <br/><br/>If not, click No."});
+            referencequestions.Add(new ReferenceQuestion {  ReferenceQuestionId=83, FormatVersionId=6, Prompt="Has the work been translated?", Help="If the work has been translated, click Yes. <br/><br/>If not, click No."});
+            referencequestions.Add(new ReferenceQuestion {  ReferenceQuestionId=111, FormatVersionId=6, Prompt="Does the work have an editor listed?", Help="If there is the name of an editor who prepared this edition of the work, click Yes. <br/><br/>If not, click No."});
             return referencequestions;
         } 
     }

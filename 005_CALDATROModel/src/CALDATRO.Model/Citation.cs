@@ -13,6 +13,7 @@ namespace CALDATRO.Model
             //MLA
             this.QuotationLocationType = Enums.CitationQuotationLocationType.None;
 
+            this.Value = "";
             this.SubsequentValue = "";
             this.MultiWorkValue = "";
             this.MultiAuthorValue = "";
