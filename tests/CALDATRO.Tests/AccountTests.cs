@@ -248,7 +248,7 @@ namespace CALDATRO.Tests
         {
             LoginWindowController login = Shown<LoginWindowController>();
             Outlet<NSTextField>(login, "txtEmail").StringValue = "student@example";
-            JobSteps.Click(login, "ForgotPasswordButtonClick:");
+            Send(login, "ForgotPasswordButtonClick:");
             ForgottenPasswordWindowController forgot = Shown<ForgottenPasswordWindowController>();
             Assert.Equal("student@example", Outlet<NSTextField>(forgot, "txtEmail").StringValue);
 
@@ -270,7 +270,7 @@ namespace CALDATRO.Tests
         [Fact]
         public void ClosingForgottenPasswordReturnsToLogin()
         {
-            JobSteps.Click(Shown<LoginWindowController>(), "ForgotPasswordButtonClick:");
+            Send(Shown<LoginWindowController>(), "ForgotPasswordButtonClick:");
             Assert.Null(Shown<LoginWindowController>());
 
             Shown<ForgottenPasswordWindowController>().Close();

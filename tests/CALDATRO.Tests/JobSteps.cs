@@ -13,14 +13,6 @@ namespace CALDATRO.Tests
     // What a user does that a click on an outlet can't do, and what the program does in the background.
     internal static class JobSteps
     {
-        // A click on a control that the nib connects to the owner's action under this selector.
-        public static void Click(object owner, string selector)
-        {
-            owner.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .Single(m => m.GetCustomAttributes<ExportAttribute>().Any(a => a.Selector == selector))
-                .Invoke(owner, new object[] { null });
-        }
-
         // The Return key ending the editing of a text field.
         public static void PressReturn(NSTextField field)
         {

@@ -80,14 +80,6 @@ namespace CALDATRO.Tests
             return table.GetView(1, row, false).Subviews.OfType<T>().Single();
         }
 
-        // What a control whose action the nib connects to the selector does when clicked.
-        private static void Act(NSObject owner, string selector)
-        {
-            owner.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
-                .Single(m => m.GetCustomAttributes<ExportAttribute>().Any(a => a.Selector == selector))
-                .Invoke(owner, new object[] { null });
-        }
-
         private string[] ErrorWindows()
         {
             return NSApplication.SharedApplication.Windows.Select(w => w.WindowController).OfType<ErrorWindowController>()
@@ -181,12 +173,12 @@ namespace CALDATRO.Tests
 
             NSPopUpButton sort = Outlet<NSPopUpButton>(myPapers, "drpSort");
             sort.SelectItem(sort.Items().Single(i => i.Title == "Last Modified"));
-            Act(myPapers, "SortSelection:");
+            Send(myPapers, "SortSelection:");
             Assert.Equal(new[] { mla.LocalPaperID, apa.LocalPaperID, post.LocalPaperID }, listed());
 
             PaperDashboardViewController dashboard = (PaperDashboardViewController)main.Window.ContentViewController;
             Outlet<NSSearchField>(dashboard, "txtSearchPapers").StringValue = "mla";
-            Act(dashboard, "SearchPapers:");
+            Send(dashboard, "SearchPapers:");
             Assert.Equal(2, Outlet<NSView>(dashboard, "PaperViewHolder").Subviews.OfType<MyPapersView>().Count());
         }
 
@@ -339,7 +331,7 @@ namespace CALDATRO.Tests
             SignedIn();
             Paper paper = Create(2);
             EditPaperViewController editPaper = ((DocumentToolbarViewController)_main.Window.ContentViewController).EditPaperVC;
-            Act(editPaper, "CopyForWeb:");
+            Send(editPaper, "CopyForWeb:");
 
             Assert.Contains("open \"" + paper.FullFilePath + "\"\n\tcopy object text object of active document", Transcript);
             Assert.False(Outlet<NSTextField>(editPaper, "CopyForWebResult").Hidden);

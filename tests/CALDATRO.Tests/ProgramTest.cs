@@ -8,6 +8,7 @@ using CALDATRO.Client;
 using CALDATRO.Mac;
 using CALDATRO.Model;
 using CALDATRO.Server;
+using Foundation;
 using MonoDevelop.MacInterop;
 using Xunit;
 
@@ -77,6 +78,13 @@ namespace CALDATRO.Tests
         protected static T Outlet<T>(object owner, string name)
         {
             return (T)owner.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner);
+        }
+
+        // Sends the action a nib connects to the control to its target, as AppKit does when the control is used.
+        protected static void Send(object target, string selector, NSObject sender = null)
+        {
+            target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .First(m => m.GetCustomAttributes<ExportAttribute>().Any(a => a.Selector == selector)).Invoke(target, new object[] { sender });
         }
 
         // Stores the licence through the code that a successful sign-in runs (the server refuses every sign-in).

@@ -54,13 +54,6 @@ namespace CALDATRO.Tests
             return Shown<T>(Outlet<NSView>(owner, holder));
         }
 
-        // Sends a nib's action to its target, as AppKit does when the control is used.
-        protected static void Send(object target, string selector, NSObject sender = null)
-        {
-            target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .First(m => m.GetCustomAttribute<ActionAttribute>()?.Selector == selector).Invoke(target, new object[] { sender });
-        }
-
         protected static void Click(object owner, string button)
         {
             Outlet<NSButton>(owner, button).PerformClick(null);

@@ -57,7 +57,7 @@ namespace CALDATRO.Tests
         [Fact]
         public void PasswordResetSupportAndSyncReportTheConnectionFailed()
         {
-            JobSteps.Click(Shown<LoginWindowController>(), "ForgotPasswordButtonClick:");
+            Send(Shown<LoginWindowController>(), "ForgotPasswordButtonClick:");
             ForgottenPasswordWindowController forgot = Shown<ForgottenPasswordWindowController>();
             Outlet<NSTextField>(forgot, "txtEmail").StringValue = "student@example.edu";
             Outlet<NSButton>(forgot, "btnSubmit").PerformClick(null);

@@ -71,13 +71,19 @@ namespace CALDATRO.Model
         {
             get
             {
-                if (String.IsNullOrEmpty(Data))
-                {
-                    return null;
-                }
-
-                return Data == "1" || Data.Equals("true", StringComparison.OrdinalIgnoreCase);
+                return ToBool(Data);
             }
+        }
+
+        // a question's answer is stored as "1"/"0" (or "true"/"false"); no answer is null
+        internal static Boolean? ToBool(String answer)
+        {
+            if (String.IsNullOrEmpty(answer))
+            {
+                return null;
+            }
+
+            return answer == "1" || answer.Equals("true", StringComparison.OrdinalIgnoreCase);
         }
 
         public String PromptText { get; set; }
@@ -109,12 +115,7 @@ namespace CALDATRO.Model
         {
             get
             {
-                if (String.IsNullOrEmpty(Value))
-                {
-                    return null;
-                }
-
-                return Value == "1" || Value.Equals("true", StringComparison.OrdinalIgnoreCase);
+                return ReferenceRule.ToBool(Value);
             }
         }
     }
