@@ -91,13 +91,15 @@ namespace CALDATRO.Tests
             return _main.Window.ContentView.Subviews.Where(v => v is ErrorDisplayView).ToArray();
         }
 
-        // What the menu item does with the file chosen in its open panel, until the import ends.
+        // What the menu item does with the file chosen in its open panel, until the import ends as the program shows it:
+        // the success view in the main window, or the import window's OK button on a failure.
         private ImportPaperWindowController Import(string folder, string fileName)
         {
             ImportPaperWindowController import = new ImportPaperWindowController();
             import.Window.MakeKeyAndOrderFront(null);
             import.StartImport(folder, fileName);
-            for (int i = 0; i < 200 && Shown<ImportPaperWindowController>() != null && Outlet<NSButton>(import, "btnOK").Hidden; i++)
+            for (int i = 0; i < 200 && !(_main.Window.ContentViewController is DocumentToolbarViewController toolbar
+                && Outlet<NSView>(toolbar, "cvEditPaper").Subviews.OfType<PaperImportSuccessView>().Any()) && Outlet<NSButton>(import, "btnOK").Hidden; i++)
             {
                 System.Threading.Thread.Sleep(50);
             }
