@@ -102,6 +102,9 @@ namespace CALDATRO.Tests
             Assert.Equal(DateTime.Today, Context.DBConnection.ExecuteScalar<DateTime>("SELECT LastSupportUpdatePrompt FROM LocalInfo WHERE CustomerID = 42").Date);
             Outlet<NSButton>(expired, "btnMaybeLater").PerformClick(null);
             Assert.NotNull(Shown<MainWindowController>());
+
+            Handle(new SplashWindowController(), Result(Enums.LoginStatus.Ok, customer));
+            Assert.Null(Shown<SubscriptionExpiredWindowController>());
         }
 
         [Theory]

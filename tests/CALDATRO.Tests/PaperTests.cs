@@ -185,6 +185,35 @@ namespace CALDATRO.Tests
         }
 
         [Fact]
+        public void PapersAreSortedByFormatByStatusAndByDateOpened()
+        {
+            MainWindowController main = SignedIn();
+            Paper apa = Create(2), post = Create(3), mla = Create(5);
+            Context.DBConnection.Execute("UPDATE Paper SET Title = 'Aardvarks' WHERE LocalPaperID = ?", mla.LocalPaperID);
+            File.WriteAllText(apa.FullFilePath, "");
+            File.WriteAllText(mla.FullFilePath, "");
+            AppleScript.Answer = script => script.Contains("set openDocs to documents") ? mla.FullFilePath.TrimStart('/').Replace('/', ':') : "";
+
+            main.ShowPapers();
+            MyPapersViewController myPapers = new MyPapersViewController(MainWindowController.MyPapersViewContext.MyPapers);
+            NSPopUpButton sort = Outlet<NSPopUpButton>(myPapers, "drpSort");
+            Func<string, int[]> sorted = title =>
+            {
+                sort.SelectItem(sort.Items().Single(i => i.Title == title));
+                Send(myPapers, "SortSelection:");
+                return ((tblPaperDataSource)Outlet<NSTableView>(myPapers, "tblPapers").DataSource).Papers.Select(p => p.LocalPaperID).ToArray();
+            };
+            Assert.Equal(new[] { post.LocalPaperID, apa.LocalPaperID, mla.LocalPaperID }, sorted("APA/MLA"));
+            Assert.Equal(new[] { mla.LocalPaperID, apa.LocalPaperID, post.LocalPaperID }, sorted("Status"));
+
+            // The dashboard's recently opened papers, those Word doesn't have open.
+            PaperService service = new PaperService(Context);
+            Context.DBConnection.Execute("UPDATE Paper SET LastOpenDate = '2020-01-01 00:00:00'");
+            service.OpenPaper(post);
+            Assert.Equal(new[] { post.LocalPaperID, apa.LocalPaperID }, service.GetPapers(Enums.PaperSortOrder.DateOpenedDescending, new PaperFilter { IsOpen = false }).Select(p => p.LocalPaperID).ToArray());
+        }
+
+        [Fact]
         public void PapersAreFoundBySearchFormatKindAndWhetherWordHasThemOpen()
         {
             SignedIn();
@@ -264,10 +293,15 @@ namespace CALDATRO.Tests
             SignedIn();
             Paper paper = Create(2);
             File.WriteAllText(paper.FullFilePath, "");
-            EditPaper_PaperDetailsViewController details = new EditPaper_PaperDetailsViewController(paper);
+            EditPaperViewController editPaper = ((DocumentToolbarViewController)_main.Window.ContentViewController).EditPaperVC;
+            Outlet<NSButton>(editPaper, "btnSections").PerformClick(null);
+            EditPaper_PaperDetailsViewController details = (EditPaper_PaperDetailsViewController)Outlet<NSView>(editPaper, "cvTabContent").Subviews.Single().NextResponder;
             NSTextField fileName = Outlet<NSTextField>(details, "tbFileName");
             Assert.Equal(Path.GetFileNameWithoutExtension(paper.FileName), fileName.StringValue);
 
+            fileName.StringValue = "";
+            Outlet<NSButton>(details, "btnUpdate").PerformClick(null);
+            Assert.Equal(paper.FileName, Row(paper).FileName);
             fileName.StringValue = "Coral Reefs";
             fileName.DidChange(null);
             Assert.False(Outlet<NSButton>(details, "btnUpdate").Hidden);
@@ -277,6 +311,11 @@ namespace CALDATRO.Tests
             Assert.Contains("open \"" + paper.FullFilePath + "\"\n\tsave as active document file name (\"" + paper.FilePath + "/Coral Reefs.docx\")", Transcript);
             Assert.False(File.Exists(paper.FullFilePath));
             Assert.True(Outlet<NSButton>(details, "btnUpdate").Hidden);
+
+            // The open paper is the renamed one: for its menus and for Copy for Web.
+            Assert.Equal("Coral Reefs.docx", _main.CurrentPaper().FileName);
+            Send(editPaper, "CopyForWeb:");
+            Assert.Contains("open \"" + paper.FilePath + "/Coral Reefs.docx\"\n\tcopy object text object", Transcript);
         }
 
         [Fact]
@@ -467,7 +506,7 @@ namespace CALDATRO.Tests
 
             Outlet<NSButton>(section, "btnAdd").PerformClick(null);
             Assert.Equal((true, true, false, false), (Row(paper).IncludeTableOfContents, toc().IncludeHeading2, toc().IncludeHeading3, toc().IsDeleted));
-            Assert.Contains("make new table of contents", Transcript);
+            Assert.Contains("make new table of contents at active document with properties {text object:myRange, use fields:false, use heading styles:true, lower heading level:2, upper heading level:1}", Transcript);
 
             Outlet<NSButton>(section, "chkThree").State = NSCellStateValue.On;
             Outlet<NSButton>(section, "btnUpdate").PerformClick(null);

@@ -642,6 +642,7 @@ namespace CALDATRO.Mac
 
         public void RefreshPaper(Paper paper) {
             _paper = paper;
+            _editPaperViewController?.RefreshPaper(paper);
         }
 
         private void LoadPaper(EditPaperViewController.PaperTabView tabViewID, Boolean setWindowPosition = false) {

@@ -193,6 +193,11 @@ namespace CALDATRO.Mac
             return _paper;
         }
 
+        public void RefreshPaper(Paper paper)
+        {
+            _paper = paper;
+        }
+
         void SetTabs()
         {
             if (PlatformExtensions.App.Context.MainWindowController.Window.ContentViewController is DashboardViewController)

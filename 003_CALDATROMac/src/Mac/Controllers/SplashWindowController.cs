@@ -133,7 +133,7 @@ namespace CALDATRO.Mac
 						// CHECK FOR SUPPORT *********
 						if (result.Customer.CustomerProducts.CALDATRODesktopRoleID == Enums.CALDATRODesktopRole.Support
 							&& result.Customer.CustomerProducts.SubscriptionExpirationDesktop < DateTime.Now
-							&& DateTime.Now.AddDays(30) > cust.LocalInfo.LastSupportUpdatePrompt)
+							&& DateTime.Now.AddDays(-30) > cust.LocalInfo.LastSupportUpdatePrompt)
 						{
 							SubscriptionExpiredWindowController win = new SubscriptionExpiredWindowController();
 							win.Window.MakeKeyAndOrderFront(this);

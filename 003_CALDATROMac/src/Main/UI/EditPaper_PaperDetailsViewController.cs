@@ -81,7 +81,7 @@ namespace CALDATRO.Mac
 		private void Update (){
 			var paperService = new PaperService (PlatformExtensions.App.Context);
 			var newFileName = tbFileName.StringValue + _ext;
-			Paper updatedPaper = new Paper();
+			Paper updatedPaper = _paper;
 			if (tbFileName.StringValue.Length > 0) {
 				updatedPaper = paperService.RenamePaper (_paper.LocalPaperID, newFileName);
 			}
@@ -90,6 +90,7 @@ namespace CALDATRO.Mac
 				_paper = updatedPaper;
 				btnCancel.Hidden = true;
 				btnUpdate.Hidden = true;
+				PlatformExtensions.App.Context.MainWindowController.RefreshPaper (updatedPaper);
 				PlatformExtensions.App.Context.MainWindowController.SetPaperTitle (updatedPaper.DisplayName);
 			} else {
 				ErrorDisplayViewController errDisp = new ErrorDisplayViewController (paperService.ErrorListMessage,

@@ -250,6 +250,19 @@ namespace CALDATRO.Client
             {
                 papers = papers.OrderByDescending(x => x.Title).ToList();
             }
+            else if (sort == Enums.PaperSortOrder.DateOpenedDescending)
+            {
+                papers = papers.OrderByDescending(x => x.LastOpenDate).ToList();
+            }
+            else if (sort == Enums.PaperSortOrder.Status_Title || sort == Enums.PaperSortOrder.APA_MLA_Title_Status)
+            {
+                //Status: open in Word, then closed, then missing
+                List<string> openWords = _context.PaperOperations.GetOpenWordDocuments();
+                Func<Paper, int> status = x => openWords.Contains(x.FullFilePath) ? 0 : (x.FileExists ? 1 : 2);
+                papers = (sort == Enums.PaperSortOrder.Status_Title)
+                    ? papers.OrderBy(status).ThenBy(x => x.Title).ToList()
+                    : papers.OrderBy(x => x.PaperFormatID).ThenBy(x => x.Title).ThenBy(status).ToList();
+            }
 
             if (limit != null)
             {

@@ -113,7 +113,7 @@ tell application ""@WordAppPath""
 			set paragraph format left indent of paragraph format of Word style ""TOC 5"" of active document to 0
 		end if
 
-		make new table of contents at active document with properties {text object:myRange, use fields:false, use heading styles:true, lower heading level:5, upper heading level:1}		
+		make new table of contents at active document with properties {text object:myRange, use fields:false, use heading styles:true, lower heading level:@LowerHeadingLevel, upper heading level:@UpperHeadingLevel}		
 	else
 		update page numbers table of contents 1 of active document
 	end if
