@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using AppKit;
@@ -58,7 +59,7 @@ namespace CALDATRO.Tests
         }
 
         [Fact]
-        public void MlaCitationsOfABookAndOfAFilmWithItsTimes()
+        public void MlaCitationsOfABookAndOfAFilmWithItsTimesAreInsertedAndEdited()
         {
             Paper paper = NewPaper(Enums.PaperType.MLA8_Paper);
             InPaper(paper, Library(356, (1, "Jane|Austen"), (4, "Emma"), (6, "no"), (11, "John Murray"), (13, "1815")));
@@ -78,6 +79,33 @@ namespace CALDATRO.Tests
 
             Assert.Equal(new[] { "(Austen 12)", "(<i>Casablanca</i> 01:02:03-01:04:05)" }, Citations().Select(x => x.Value));
             Assert.Contains("set bookmarkValue to \"(<i>Casablanca</i> 01:02:03-01:04:05)\"", sent);
+
+            var edit = CreateCitation<Citation_APA_StandardViewController>(paper, 1);
+            Outlet<NSTextField>(edit, "txtPageNum").StringValue = "14";
+            sent = Sent(() => Click(edit, "btnInsert"));
+            Assert.Equal("(Austen 14)", Citations().First().Value);
+            Assert.Contains("set citationValues to {\"(Austen 14)\"}", sent);
+        }
+
+        [Fact]
+        public void WorksByTheSameAuthorAreToldApartInMlaOnly()
+        {
+            Func<Paper, string, string> citeFirstAt = (paper, page) =>
+            {
+                var citation = CreateCitation<Citation_APA_StandardViewController>(paper, 0);
+                Choose(citation, "btnPage", "ClickPage:");
+                Outlet<NSTextField>(citation, "txtPageNum").StringValue = page;
+                return Sent(() => Click(citation, "btnInsert"));
+            };
+            Paper apa = NewPaper();
+            InPaper(apa, Library(597, (1, "Chidi|Okafor"), (3, "2018"), (5, "Rivers of the delta"), (6, "no"), (12, "Lagos"), (14, "Cassava")));
+            InPaper(apa, Library(597, (1, "Chidi|Okafor"), (3, "2020"), (5, "Harmattan"), (6, "no"), (12, "Lagos"), (14, "Cassava")));
+            Assert.Contains("set bookmarkValue to \"(Okafor, 2018, p. 40)\"", citeFirstAt(apa, "40"));
+
+            Paper mla = NewPaper(Enums.PaperType.MLA8_Paper);
+            InPaper(mla, Library(356, (1, "Tunde|Adeyemi"), (4, "Ancestors"), (6, "no"), (11, "Heinemann"), (13, "2015")));
+            InPaper(mla, Library(356, (1, "Tunde|Adeyemi"), (4, "Rivers"), (6, "no"), (11, "Heinemann"), (13, "2017")));
+            Assert.Contains("set bookmarkValue to \"(Adeyemi, <i>Ancestors</i> 22)\"", citeFirstAt(mla, "22"));
         }
 
         [Fact]

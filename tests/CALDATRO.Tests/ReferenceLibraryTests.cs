@@ -125,8 +125,10 @@ namespace CALDATRO.Tests
         public void LibraryListsSearchesAndShowsThePapersThatUseAReference()
         {
             Reference austen = Austen();
-            Paper paper = NewPaper();
-            InPaper(paper, Shelley());
+            Paper removedFrom = NewPaper();
+            Reference shelley = InPaper(removedFrom, Shelley());
+            new PaperService(Context).RemoveReferenceFromPaper(removedFrom.LocalPaperID, shelley.LocalReferenceID);
+            InPaper(NewPaper(), shelley);
             Main.BackHome();
 
             var list = MyReferences();
@@ -153,6 +155,7 @@ namespace CALDATRO.Tests
             Reference austen = Austen();
             Reference shelley = Shelley();
             Reference woolf = Library(356, (1, "Virginia|Woolf"), (4, "Orlando"));
+            Reference film = Library(517, (1, "Casablanca"), (4, "Michael|Curtiz"), (6, "Warner Bros."), (8, "1942"));
             Context.DBConnection.Execute("UPDATE Reference SET LastModifiedDate = '2001-01-01 00:00:00' WHERE LocalReferenceID = " + shelley.LocalReferenceID);
             ReferenceService service = new ReferenceService(Context);
 
@@ -161,10 +164,10 @@ namespace CALDATRO.Tests
                 return service.GetReferences(sort, filter, null, limit).Select(x => x.LocalReferenceID).ToArray();
             }
 
-            Assert.Equal(new[] { austen, shelley, woolf }.Select(x => x.LocalReferenceID), Ids(Enums.ReferenceSortOrder.AlphabeticalAscending));
-            Assert.Equal(new[] { woolf, shelley, austen }.Select(x => x.LocalReferenceID), Ids(Enums.ReferenceSortOrder.AlphabeticalDescending));
+            Assert.Equal(new[] { austen, film, shelley, woolf }.Select(x => x.LocalReferenceID), Ids(Enums.ReferenceSortOrder.AlphabeticalAscending));
+            Assert.Equal(new[] { woolf, shelley, film, austen }.Select(x => x.LocalReferenceID), Ids(Enums.ReferenceSortOrder.AlphabeticalDescending));
             Assert.Equal(shelley.LocalReferenceID, Ids(Enums.ReferenceSortOrder.DateAscending)[0]);
-            Assert.Equal(new[] { woolf.LocalReferenceID }, Ids(Enums.ReferenceSortOrder.AToZ, new ReferenceFilter { ShowAPA = false, ShowMLA = true }));
+            Assert.Equal(new[] { film.LocalReferenceID, woolf.LocalReferenceID }, Ids(Enums.ReferenceSortOrder.AToZ, new ReferenceFilter { ShowAPA = false, ShowMLA = true }));
             Assert.Empty(Ids(Enums.ReferenceSortOrder.AToZ, new ReferenceFilter { ShowAPA = false, ShowMLA = false }));
             Assert.Equal(2, Ids(Enums.ReferenceSortOrder.AToZ, null, 2).Length);
         }

@@ -192,7 +192,7 @@ namespace CALDATRO.Engine
 		public bool UseMultiWorkCitation(Paper paper, Citation citation)
 		{
 			bool multiWorkCitation = false;
-			if(paper.PaperFormatID == (int)Enums.PaperFormatType.APA)
+			if(paper.PaperFormatID == (int)Enums.PaperFormatType.MLA)
 			{
 				foreach(Reference r in paper.References)
 				{
@@ -230,7 +230,7 @@ namespace CALDATRO.Engine
 		public bool UseMultiAuthorCitation(Paper paper, Citation citation)
 		{
 			bool multiWorkCitation = false;
-			if(paper.PaperFormatID == (int)Enums.PaperFormatType.APA)
+			if(paper.PaperFormatID == (int)Enums.PaperFormatType.MLA)
 			{
 				foreach(Reference r in paper.References)
 				{

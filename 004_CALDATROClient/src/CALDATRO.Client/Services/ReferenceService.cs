@@ -221,11 +221,11 @@ namespace CALDATRO.Client
                     break;
 
                 case Enums.ReferenceSortOrder.AlphabeticalAscending:
-                    adjusted = adjusted.OrderBy(x => x.Value).ToList();
+                    adjusted = adjusted.OrderBy(x => x.OrderByValue).ToList();
                     break;
 
                 case Enums.ReferenceSortOrder.AlphabeticalDescending:
-                    adjusted = adjusted.OrderByDescending(x => x.Value).ToList();
+                    adjusted = adjusted.OrderByDescending(x => x.OrderByValue).ToList();
                     break;
             }
 

@@ -548,7 +548,11 @@ namespace CALDATRO.Client
             citation.Reference = service.GetReference(citation.LocalReferenceID);
 
             CitationEngine citationEngine = new CitationEngine("");
-            citation = citationEngine.GetCitation(citation);
+            Citation newCitation = citationEngine.GetCitation(citation);
+            citation.Value = newCitation.Value;
+            citation.SubsequentValue = newCitation.SubsequentValue;
+            citation.MultiWorkValue = newCitation.MultiWorkValue;
+            citation.MultiAuthorValue = newCitation.MultiAuthorValue;
 
             _context.DebugLog.LogMessage("EditCitation-Value: [" + citation.Value + "]");
             _context.DebugLog.LogMessage("EditCitation-SubsequentValue: [" + citation.SubsequentValue + "]");

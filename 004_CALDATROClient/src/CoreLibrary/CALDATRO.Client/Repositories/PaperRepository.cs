@@ -175,7 +175,7 @@ namespace CALDATRO.Client.Repositories
             string query = "SELECT p.*, p.PaperTypeID as PaperType, p.TeacherName as Teacher " +
                                        "FROM Paper p " +
                                        "LEFT JOIN PaperReference pr on p.LocalPaperID = pr.LocalPaperID " +
-                                       "WHERE pr.LocalReferenceID = " + localReferenceId;
+                                       "WHERE pr.LocalReferenceID = " + localReferenceId + " AND pr.IsDeleted = 0 AND p.IsDeleted = 0";
 
             var results = _appContext.DBConnection.Query<Paper>(query);
             var items = results.ToList();
