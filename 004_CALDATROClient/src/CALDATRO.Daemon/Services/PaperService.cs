@@ -148,6 +148,7 @@ namespace CALDATRO.Client
 
             IPaperRepository paperRepo = _context.RepositoryFactory.NewPaperRepository(_context);
             List<Paper> papers = paperRepo.All(_context.License.CustomerID);
+            List<string> openWords = null;
 
             if (filter != null)
             {
@@ -195,7 +196,7 @@ namespace CALDATRO.Client
                 if (filter.IsOpen != null )
                 {
                     //List of file names open in Word Documents
-                    List<string> openWords = _context.PaperOperations.GetOpenWordDocuments();
+                    openWords = _context.PaperOperations.GetOpenWordDocuments();
                     List<Paper> filteredPapers = new List<Paper>();
 
                     if (filter.IsOpen == true)
@@ -257,7 +258,7 @@ namespace CALDATRO.Client
             else if (sort == Enums.PaperSortOrder.Status_Title || sort == Enums.PaperSortOrder.APA_MLA_Title_Status)
             {
                 //Status: open in Word, then closed, then missing
-                List<string> openWords = _context.PaperOperations.GetOpenWordDocuments();
+                openWords = openWords ?? _context.PaperOperations.GetOpenWordDocuments();
                 Func<Paper, int> status = x => openWords.Contains(x.FullFilePath) ? 0 : (x.FileExists ? 1 : 2);
                 papers = (sort == Enums.PaperSortOrder.Status_Title)
                     ? papers.OrderBy(status).ThenBy(x => x.Title).ToList()
@@ -422,15 +423,7 @@ namespace CALDATRO.Client
             ClearErrors();
             _context.DebugLog.LogMessage("AddCitationToPaper: [" + citation.LocalPaperID.ToString() + "][" + citation.LocalReferenceID.ToString() + "]");
 
-            ReferenceService service = new ReferenceService(_context);
-            citation.Reference = service.GetReference(citation.LocalReferenceID);
-
-            CitationEngine citationEngine = new CitationEngine("");
-            Citation newCitation = citationEngine.GetCitation(citation);
-            citation.Value = newCitation.Value;
-            citation.SubsequentValue = newCitation.SubsequentValue;
-            citation.MultiWorkValue = newCitation.MultiWorkValue;
-            citation.MultiAuthorValue = newCitation.MultiAuthorValue;
+            FormatCitation(citation);
 
             _context.DebugLog.LogMessage("AddCitationToPaper-Value: [" + citation.Value + "]");
             _context.DebugLog.LogMessage("AddCitationToPaper-SubsequentValue: [" + citation.SubsequentValue + "]");
@@ -544,15 +537,7 @@ namespace CALDATRO.Client
         {
             ClearErrors();
             _context.DebugLog.LogMessage("EditCitation: [" + citation.LocalPaperCitationID.ToString() + "]");
-            ReferenceService service = new ReferenceService(_context);
-            citation.Reference = service.GetReference(citation.LocalReferenceID);
-
-            CitationEngine citationEngine = new CitationEngine("");
-            Citation newCitation = citationEngine.GetCitation(citation);
-            citation.Value = newCitation.Value;
-            citation.SubsequentValue = newCitation.SubsequentValue;
-            citation.MultiWorkValue = newCitation.MultiWorkValue;
-            citation.MultiAuthorValue = newCitation.MultiAuthorValue;
+            FormatCitation(citation);
 
             _context.DebugLog.LogMessage("EditCitation-Value: [" + citation.Value + "]");
             _context.DebugLog.LogMessage("EditCitation-SubsequentValue: [" + citation.SubsequentValue + "]");
@@ -571,6 +556,22 @@ namespace CALDATRO.Client
 
             //Update Paper
             _context.PaperOperations.UpdateCitationsForReference(paper, existingCitations);
+        }
+
+        /// <summary>
+        /// The citation's values, formatted by the citation engine from its reference
+        /// </summary>
+        private void FormatCitation(Citation citation)
+        {
+            ReferenceService service = new ReferenceService(_context);
+            citation.Reference = service.GetReference(citation.LocalReferenceID);
+
+            CitationEngine citationEngine = new CitationEngine("");
+            Citation newCitation = citationEngine.GetCitation(citation);
+            citation.Value = newCitation.Value;
+            citation.SubsequentValue = newCitation.SubsequentValue;
+            citation.MultiWorkValue = newCitation.MultiWorkValue;
+            citation.MultiAuthorValue = newCitation.MultiAuthorValue;
         }
     }
 
