@@ -62,9 +62,11 @@ namespace CALDATRO.Tests
         {
             Citation letter = Cite(EngineTestData.Sample(634), change: c => c.LetterSpecific = false);
             Citation lines = Cite(EngineTestData.Sample(686), change: c => { c.VersePlayPoemAct = c.VersePlayPoemScene = ""; c.VersePlayPoemLine = "56-58"; });
+            Citation pageOnly = Cite(EngineTestData.Sample(633), change: c => c.ClassicalBook = "");
 
             Assert.Equal("(Adams, 1876)", letter.Value);
             Assert.Equal(("(Shakespeare lines 56-58)", "(Shakespeare 56-58)"), (lines.Value, lines.SubsequentValue));
+            Assert.Equal("(Dostoevsky 5)", pageOnly.Value);
         }
 
         [Fact]

@@ -1155,7 +1155,7 @@ namespace CALDATRO.Engine
 
 
 			string worksCqQuote = "";
-			worksCqQuote =  cids[0] + classicalString;
+			worksCqQuote =  cids[0] + classicalString.TrimEnd(';');
 
 
 			citation.Value = worksCqQuote;
