@@ -276,7 +276,7 @@ namespace CALDATRO.Engine
 				Rules[i].IsSkipped = false;
 				i++;
 			}
-			while(i < Rules.Count - 1);
+			while(i < Rules.Count);
 
 			if(result == test)
 			{
