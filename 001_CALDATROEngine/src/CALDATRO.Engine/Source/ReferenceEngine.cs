@@ -231,9 +231,9 @@ namespace CALDATRO.Engine
                 }
                 else if (refRule.ItemType == (int)Enums.ReferenceItemType.Names || refRule.ItemType == (int)Enums.ReferenceItemType.IdentifierNames)
                 {
-                    if (jsonRule.names.Count > 0)
+                    if (jsonRule.Value.names.Count > 0)
                     {
-                        foreach (dynamic name in jsonRule.names)
+                        foreach (dynamic name in jsonRule.Value.names)
                         {
                             string firstName = name.FirstName;
                             string middleName = name.MiddleName;
