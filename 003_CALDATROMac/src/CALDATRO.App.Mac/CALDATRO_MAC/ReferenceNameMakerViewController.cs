@@ -148,7 +148,7 @@ namespace CALDATRO.Mac
 					lastNameControls.RemoveAt(lastNameControls.Count - 1);
 					removeButtons.RemoveAt(removeButtons.Count - 1);
 
-					_rule.Names.Remove(_intialDataName);
+					_rule.Names.RemoveAt(0);
 
 					ResetNameValues();
 

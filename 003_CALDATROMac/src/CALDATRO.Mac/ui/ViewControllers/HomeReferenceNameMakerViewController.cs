@@ -140,7 +140,7 @@ namespace CALDATRO.Mac
                     lastNameControls.RemoveAt(lastNameControls.Count - 1);
                     removeButtons.RemoveAt(removeButtons.Count - 1);
 
-                    _rule.Names.Remove(_intialDataName);
+                    _rule.Names.RemoveAt(0);
                     ResetNameValues();
 
                     View.Frame = new CGRect(View.Frame.X, View.Frame.Y + _newRowHeight, View.Frame.Width, View.Frame.Height - _newRowHeight);
