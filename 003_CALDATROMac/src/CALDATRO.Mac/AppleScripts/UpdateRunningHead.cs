@@ -52,7 +52,7 @@ end tell";
 			
 			var applescriptSource = source;
 			applescriptSource = applescriptSource.Replace ("@WordAppPath", GetWordAppPath (PlatformExtensions.App.Context.WordVersions));
-			applescriptSource = applescriptSource.Replace ("@PaperPath", GetFilePathForWordVersion (PlatformExtensions.App.Context.WordVersions, myPaper.FullFilePath));
+			applescriptSource = applescriptSource.Replace ("@PaperPath", GetFilePathForWordVersion (PlatformExtensions.App.Context.WordVersions, myPaper.FullFilePath).Replace ("\\", "\\\\").Replace ("\"", "\\\""));
 
 			runningHead = runningHead.Replace ("\\", "\\\\");
 			runningHead = runningHead.Replace ("\"", "\\\"");

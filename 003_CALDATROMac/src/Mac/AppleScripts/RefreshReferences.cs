@@ -278,7 +278,7 @@ end tell";
             }
 
             source = source.Replace("@WordAppPath", GetWordAppPath(PlatformExtensions.App.Context.WordVersions));
-			source = source.Replace("@PaperPath", GetFilePathForWordVersion(PlatformExtensions.App.Context.WordVersions, myPaper.FullFilePath));
+			source = source.Replace("@PaperPath", EscapeScriptText(GetFilePathForWordVersion(PlatformExtensions.App.Context.WordVersions, myPaper.FullFilePath)));
             source = source.Replace("@ReferenceList", GetReferenceList(myPaper.VisibleReferences));
             source = source.Replace("@ReferenceSortList", GetReferenceSortList(myPaper.VisibleReferences));
             source = source.Replace("@ReferenceLengthList", GetReferenceLengthList(myPaper.VisibleReferences));
