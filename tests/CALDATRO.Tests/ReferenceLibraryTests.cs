@@ -1,9 +1,11 @@
+using System;
 using System.IO;
 using System.Linq;
 using AppKit;
 using CALDATRO.Client;
 using CALDATRO.Mac;
 using CALDATRO.Model;
+using MonoDevelop.MacInterop;
 using Xunit;
 
 namespace CALDATRO.Tests
@@ -110,6 +112,8 @@ namespace CALDATRO.Tests
             Reference austen = InPaper(paper, Austen());
             Citation citation = new PaperService(Context).AddCitationToPaper(new Citation { LocalPaperID = paper.LocalPaperID, LocalReferenceID = austen.LocalReferenceID });
             OpenReferences(paper);
+            Func<string, string> word = AppleScript.Answer;
+            AppleScript.Answer = script => script.Contains("set refList to {}") ? "{\"bmRef_" + austen.ReferenceUniqueID.Replace("-", "") + "\"}" : word(script);
 
             string sent = Sent(() => CellButton(PaperReferences(), 1, 0, 2).PerformClick(null));
 

@@ -35,7 +35,7 @@ end tell";
 			//build the script for any word version
 			var applescriptSource = source;
 			applescriptSource = applescriptSource.Replace ("@WordAppPath", GetWordAppPath (PlatformExtensions.App.Context.WordVersions));
-			applescriptSource = applescriptSource.Replace ("@PaperPath", GetFilePathForWordVersion (PlatformExtensions.App.Context.WordVersions, myPaper.FullFilePath));
+			applescriptSource = applescriptSource.Replace ("@PaperPath", GetFilePathForWordVersion (PlatformExtensions.App.Context.WordVersions, myPaper.FullFilePath).Replace ("\\", "\\\\").Replace ("\"", "\\\""));
 
 			var result = BaseAppleScript.RunScript (MethodBase.GetCurrentMethod ().DeclaringType.Name, applescriptSource, documentStream, myPaper.FileName);
 
@@ -45,8 +45,8 @@ end tell";
 			foreach (var v in resultList) {
 				//we return a string guid and strip off the bmRef_ bookmark prefix
 				Guid result1;
-				Guid.TryParse (v.Replace ("bmRef_", ""), out result1);
-				newResultList.Add (result1.ToString ());
+				if (Guid.TryParse (v.Replace ("bmRef_", ""), out result1))
+					newResultList.Add (result1.ToString ());
 			}
 			
 			return newResultList;
