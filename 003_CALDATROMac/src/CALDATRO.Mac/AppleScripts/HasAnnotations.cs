@@ -60,14 +60,21 @@ end tell";
 			var myScript = source;
 
 			myScript = myScript.Replace("@WordAppPath", GetWordAppPath(PlatformExtensions.App.Context.WordVersions));
-			myScript = myScript.Replace("@FullFilePath", GetFilePathForWordVersion(PlatformExtensions.App.Context.WordVersions, myPaper.FullFilePath));
-			myScript = myScript.Replace("@PaperFormat", myPaper.PaperTemplate.DefaultStyleName);
+			myScript = myScript.Replace("@FullFilePath", EscapeAppleScriptString(GetFilePathForWordVersion(PlatformExtensions.App.Context.WordVersions, myPaper.FullFilePath)));
+			myScript = myScript.Replace("@PaperFormat", EscapeAppleScriptString(myPaper.PaperTemplate.DefaultStyleName));
 
 			var resultsString = RunScript(MethodInfo.GetCurrentMethod().DeclaringType.Name, myScript, myPaperFile, myPaper.FileName);
 			resultsString = resultsString.Replace("{", "").Replace("}", "").Replace("\"", "");
 			var results = Convert.ToBoolean(resultsString);
 
 			return results;
+		}
+
+		private static string EscapeAppleScriptString(string value)
+		{
+			if (value == null)
+				return value;
+			return value.Replace("\\", "\\\\").Replace("\"", "\\\"");
 		}
 	}
 }
