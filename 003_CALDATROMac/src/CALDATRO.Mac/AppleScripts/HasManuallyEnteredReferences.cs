@@ -75,7 +75,7 @@ set refStart to refText's start of content
 					set AppleScript's text item delimiters to {return & linefeed, return, linefeed, character id 8233, character id 8232}
 					set newAnnText to text items of thisAnnParagraphText
 					set AppleScript's text item delimiters to {""""}
-					set newAnnText to newText as text
+					set newAnnText to newAnnText as text
 					set thisAnnParagraphText to newAnnText
 
 					select searchRange
