@@ -44,7 +44,7 @@ namespace CALDATRO.Mac.AppleScripts
 		end repeat
 
 		--if the reference section and bookmark end at the same point, do nothing
-		if secEnd is equal to refEnd then
+		if secEnd is equal to refEnd or secEnd is equal to 0 then
 			return
 		end if
 
