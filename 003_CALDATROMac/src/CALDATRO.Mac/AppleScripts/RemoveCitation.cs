@@ -66,6 +66,7 @@ namespace CALDATRO.Mac.AppleScripts
 				
 				set otherCitationID to item counter of otherCitationIDS
 				set otherCitationBookmarkName to ""bmCit_"" & otherCitationID
+				if name of bmItem is otherCitationBookmarkName then
 				set otherCitationFirst to item counter of otherCitationFirsts
 				set otherCitationFirstLength to item counter of otherCitationFirstsLengths
 				set otherCitationSubsequent to item counter of otherCitationSubsequents
@@ -147,6 +148,7 @@ namespace CALDATRO.Mac.AppleScripts
 				set myRange to text object of bookmark otherCitationBookmarkName of active document
 				set style of myRange to ""APA""
 				set name of font object of myRange to ""Times New Roman""
+				end if
 			end repeat
 			
 		end if
