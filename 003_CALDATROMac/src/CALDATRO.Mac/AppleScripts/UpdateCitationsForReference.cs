@@ -57,8 +57,8 @@ namespace CALDATRO.Mac.AppleScripts
 						set citationLength to citationValueLength
 					end if
 					
-					set bookmarkPos to start of content of text object of bmItem
 					set myRange to text object of bookmark citationBookmarkName of active document
+					set bookmarkPos to myRange's start of content
 					set bmStart to myRange's start of content
 
 					do shell script ""echo "" & quoted form of citationText & "" | textutil -stdin -stdout -format html -convert rtf | pbcopy""
