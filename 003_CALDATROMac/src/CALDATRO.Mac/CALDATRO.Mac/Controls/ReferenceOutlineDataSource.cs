@@ -171,9 +171,9 @@ namespace CALDATRO.Mac
 			if (citData != null)
 			{
 				NSTableRowView cellView = outlineView.GetRowView (outlineView.RowForItem (item), false);
-				var trackingArea = new NSTrackingArea (new CGRect (0, 0, cellView.Frame.Width, cellView.Frame.Height), NSTrackingAreaOptions.MouseEnteredAndExited | NSTrackingAreaOptions.ActiveAlways, cellView, null);
-				if (cellView.TrackingAreas().Count() == 0)
+				if (cellView != null && cellView.TrackingAreas().Count() == 0)
 				{
+					var trackingArea = new NSTrackingArea (new CGRect (0, 0, cellView.Frame.Width, cellView.Frame.Height), NSTrackingAreaOptions.MouseEnteredAndExited | NSTrackingAreaOptions.ActiveAlways, cellView, null);
 					cellView.AddTrackingArea (trackingArea); 
 				}			
 			}
