@@ -79,6 +79,7 @@ namespace CALDATRO.Mac
                 hasNameData = false;
                 _rule.Names.Add(_intialDataName);
             }
+            _intialDataName = _rule.Names[0];
 
             firstNameControls.Add(txtFirstName);
             middleNameControls.Add(txtMiddleName);
