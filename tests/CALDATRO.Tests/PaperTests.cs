@@ -181,7 +181,8 @@ namespace CALDATRO.Tests
             PaperDashboardViewController dashboard = (PaperDashboardViewController)main.Window.ContentViewController;
             Outlet<NSSearchField>(dashboard, "txtSearchPapers").StringValue = "mla";
             Send(dashboard, "SearchPapers:");
-            Assert.Equal(2, Outlet<NSView>(dashboard, "PaperViewHolder").Subviews.OfType<MyPapersView>().Count());
+            table = Outlet<NSTableView>(Outlet<NSView>(dashboard, "PaperViewHolder").Subviews.Single().NextResponder, "tblPapers");
+            Assert.Equal(new[] { mla.LocalPaperID }, listed());
         }
 
         [Fact]

@@ -123,6 +123,8 @@ namespace CALDATRO.Mac
 			string search = txtSearchPapers.StringValue.Length > 0 ? txtSearchPapers.StringValue : null;
 			List<Paper> papers = new PaperService(PlatformExtensions.App.Context).GetPapers(CALDATRO.Model.Enums.PaperSortOrder.Alphabetically, null, search);
 			MyPapersViewController mp = new MyPapersViewController (MainWindowController.MyPapersViewContext.MyPapers, papers);
+			foreach (NSView oldView in PaperViewHolder.Subviews)
+				oldView.RemoveFromSuperview ();
 			PaperViewHolder.AddSubview(mp.View);
 		}
 
