@@ -103,6 +103,8 @@ namespace CALDATRO.Mac
 			string search = txtSearchReferences.StringValue.Length > 0 ? txtSearchReferences.StringValue : null;
 			List<Reference> results = new ReferenceService(PlatformExtensions.App.Context).GetReferences(CALDATRO.Model.Enums.ReferenceSortOrder.Alphabetically, null, search);
 			MyReferencesViewController mr = new MyReferencesViewController (results, _referenceToSelect);
+			foreach (NSView v in ReferenceViewHolder.Subviews)
+				v.RemoveFromSuperview ();
 			ReferenceViewHolder.AddSubview(mr.View);
 		}
 
