@@ -36,7 +36,7 @@ namespace CALDATRO.Mac
                 {
                     foreach (XmlNode node in section.ChildNodes)
                     {
-                        if (node.Attributes.GetNamedItem("key").Value == setting)
+                        if (node.Attributes?.GetNamedItem("key")?.Value == setting)
                         {
                             returnValue = node.Attributes.GetNamedItem("value").Value.Trim();
                         }
