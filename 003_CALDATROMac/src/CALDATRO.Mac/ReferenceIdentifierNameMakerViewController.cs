@@ -78,6 +78,8 @@ namespace CALDATRO.Mac
                 _rule.Names.Add(_intialDataName);
             }
 
+            _intialDataName = _rule.Names[0];
+
             firstNameControls.Add(txtFirstName);
             middleNameControls.Add(txtMiddleName);
             lastNameControls.Add(txtLastName);
