@@ -429,6 +429,11 @@ namespace CALDATRO.Tests
             Assert.Contains("content of myRange to \"Hamlet\"", Script("text object of bookmark \"bmFirstPageTitle\""));
             Assert.Contains("content of myRange to \"ENG 102\"", Script("text object of bookmark \"bmTitlePageCourseName\""));
             Assert.Empty(ErrorViews());
+
+            Outlet<NSTextField>(titlePage, "tbTitle").StringValue = " ";
+            Outlet<NSButton>(titlePage, "btnUpdateTitle").PerformClick(null);
+            Outlet<NSButton>(titlePage, "btnCancelTitle").PerformClick(null);
+            Assert.Equal(("Hamlet", 1), (Outlet<NSTextField>(titlePage, "tbTitle").StringValue, ErrorViews().Length));
         }
 
         [Fact]

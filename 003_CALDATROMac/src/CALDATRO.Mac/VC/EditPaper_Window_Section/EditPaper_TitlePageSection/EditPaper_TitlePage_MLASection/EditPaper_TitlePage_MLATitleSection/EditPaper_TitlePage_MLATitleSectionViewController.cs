@@ -142,6 +142,7 @@ namespace CALDATRO.Mac
 				}
 				else
 				{
+					_paper = new PaperService(PlatformExtensions.App.Context).GetPaper(_paper.LocalPaperID);
 					string label1 = "";
 					string label2 = "";
 					string message = null;
@@ -194,7 +195,7 @@ namespace CALDATRO.Mac
 			tbAuthor.StringValue = myPaper.StudentName == null ? string.Empty : myPaper.StudentName;                        
 			tbTeacher.StringValue = myPaper.Teacher == null ? string.Empty : myPaper.Teacher;
 			tbCourse.StringValue = myPaper.CourseName == null ? string.Empty : myPaper.CourseName;
-			tbPublishDate.StringValue = myPaper.TitlePageDate;
+			tbPublishDate.StringValue = myPaper.TitlePageDate == null ? string.Empty : myPaper.TitlePageDate;
 		}
 
 		bool DidPaperDataChange()
