@@ -294,13 +294,13 @@ namespace CALDATRO.Mac
         {
             Paper myPaper = _paper;
 
-            myPaper.Title = myPaper.Title == null ? string.Empty : tbTitle.StringValue;
-            myPaper.StudentName = myPaper.StudentName == null ? string.Empty : tbAuthor.StringValue ;
-            myPaper.RunningHead = myPaper.RunningHead == null ? string.Empty : tbRunningHead.StringValue ;
-            myPaper.Institution = myPaper.Institution == null ? string.Empty : tbInstitution.StringValue ;
-            myPaper.Teacher = myPaper.Teacher == null ? string.Empty : tbTeacher.StringValue ;
-            myPaper.CourseName = myPaper.CourseName == null ? string.Empty : tbCourse.StringValue;
-            myPaper.TitlePageDate = myPaper.TitlePageDate == null ? string.Empty : tbPublishDate.StringValue;
+            myPaper.Title = tbTitle.StringValue == null ? string.Empty : tbTitle.StringValue;
+            myPaper.StudentName = tbAuthor.StringValue == null ? string.Empty : tbAuthor.StringValue ;
+            myPaper.RunningHead = tbRunningHead.StringValue == null ? string.Empty : tbRunningHead.StringValue ;
+            myPaper.Institution = tbInstitution.StringValue == null ? string.Empty : tbInstitution.StringValue ;
+            myPaper.Teacher = tbTeacher.StringValue == null ? string.Empty : tbTeacher.StringValue ;
+            myPaper.CourseName = tbCourse.StringValue == null ? string.Empty : tbCourse.StringValue;
+            myPaper.TitlePageDate = tbPublishDate.StringValue == null ? string.Empty : tbPublishDate.StringValue;
 
             //Grab the latest paper object from the database so that there is no chance of losing bookmarks or mark and adding them back in
             PaperService ps = new PaperService(App.Context);
