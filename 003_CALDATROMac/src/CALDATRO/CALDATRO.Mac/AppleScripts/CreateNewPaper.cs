@@ -151,8 +151,8 @@ tell application ""@WordAppPath""
 		insert break at myRange break type section break next page
 	end if
 
-	--include title page?
-	if @IncludeTitlePage then
+	--include first page title?
+	if @IncludeTitlePage and @IncludeFirstPageTitle then
 		set bmRange to text object of paragraph 15 of newDoc
 		set bmStart to bmRange's start of content
 		set content of bmRange to ""@Title""
@@ -172,7 +172,7 @@ tell application ""@WordAppPath""
         
         set different first page header footer of page setup of section 1 of newDoc to true
         
-        set content of text object of myS2PrimHeader to ""Running head: @RunningHead""
+        set content of text object of myS1PrimHeader to ""Running head: @RunningHead""
 		set style of text object of myS1PrimHeader to ""APA Page Heading""
         set style of text object of myS1FPHeader to ""APA Page Heading""
         
@@ -236,7 +236,7 @@ end tell";
 			}
 
 			sourceReplaced = sourceReplaced.Replace("@WordAppPath", GetWordAppPath(PlatformExtensions.App.Context.WordVersions));
-			sourceReplaced = sourceReplaced.Replace("@FullFilePath", GetFilePathForWordVersion(PlatformExtensions.App.Context.WordVersions, myPaper.FullFilePath));
+			sourceReplaced = sourceReplaced.Replace("@FullFilePath", EscapeScriptText(GetFilePathForWordVersion(PlatformExtensions.App.Context.WordVersions, myPaper.FullFilePath)));
 			sourceReplaced = sourceReplaced.Replace("@StyleBlock", styleBlock);
 
 			sourceReplaced = sourceReplaced.Replace("@FormatVersion", myPaper.PaperFormatVersionID.ToString());
