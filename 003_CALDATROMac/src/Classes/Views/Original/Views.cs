@@ -409,6 +409,21 @@ namespace CALDATRO.Mac
                 case "ReferenceType":
                     if (!node.IsButton)
                     {
+                        if (textBox.TextField == null || textBox.TextField.Superview != textBox)
+                        {
+                            foreach (var v in textBox.Subviews)
+                            {
+                                v.RemoveFromSuperview();
+                            }
+                            textBox.TextField = new NSTextField(new CGRect(0, 0, 400, 16));
+                            textBox.TextField.AutoresizingMask = NSViewResizingMask.WidthSizable;
+                            textBox.AddSubview(textBox.TextField);
+                            textBox.TextField.BackgroundColor = NSColor.Clear;
+                            textBox.TextField.Bordered = false;
+                            textBox.TextField.Selectable = false;
+                            textBox.TextField.Editable = false;
+                            textBox.TextField.Tag = outlineView.RowForItem(item);
+                        }
                         if (textBox.TextField != null)
                         {
                             textBox.TextField.AttributedStringValue = this.SetFont(title, MiscDelegate.TextDisplay.Black);
