@@ -34,6 +34,7 @@ namespace CALDATRO.Mac.AppleScripts
 	set addedReferenceIDs to {@AddedReferenceIDList}
 	set referenceLengths to {@ReferenceLengthList}
 	set addedReferenceLengths to {@AddReferenceLengthList}
+	set addedReferenceSortList to {@AddReferenceSortList}
 	set existingReferenceLengths to {@ExistingReferenceLengthList}
 	set realReferenceCount to @ReferenceCount
 	set addedReferenceCount to @ReferenceAddCount
@@ -195,6 +196,7 @@ namespace CALDATRO.Mac.AppleScripts
 			set nextAddReference to item addedReferenceCounter of addedReferenceList
 			set nextAddReferenceID to item addedReferenceCounter of addedReferenceIDs
 			set nextAddReferenceLength to item addedReferenceCounter of addedReferenceLengths
+			set nextAddReferenceSort to item addedReferenceCounter of addedReferenceSortList
 		end if
 		
 		if existingReferenceCount is greater than 0 then
@@ -204,7 +206,7 @@ namespace CALDATRO.Mac.AppleScripts
 					set nextExistingReferenceID to item existingReferenceCounter of existingReferenceIDs
 					set nextExistingReferenceLength to item existingReferenceCounter of existingReferenceLengths
 					
-					if nextAddReference comes before nextExistingReference then
+					if nextAddReferenceSort comes before nextExistingReference then
 
 						set sortReferenceID to nextExistingReferenceID
 
@@ -307,7 +309,11 @@ set myRange to move range myRange by a paragraph item count 1
 	set myRange to collapse range myRange direction collapse end
 	set bmStart to startOfRefBookmark
 	set bmEnd to endOfRefBookmark
-	set lastReferenceID to item realReferenceCount of referenceIDs
+	if realReferenceCount is greater than 0 then
+		set lastReferenceID to item realReferenceCount of referenceIDs
+	else
+		set lastReferenceID to """"
+	end if
 	set testString to ""bmRef_"" & lastReferenceID as string
 
 	--if there is an annotation for the ref, make sure it stays the same size and doesn't include the pasted in ref
@@ -472,6 +478,7 @@ end tell";
             appleScriptSource = appleScriptSource.Replace("@ReferenceSortList", GetReferenceSortList(myPaper.VisibleReferences));
             appleScriptSource = appleScriptSource.Replace("@ReferenceLengthList", GetReferenceLengthList(myPaper.VisibleReferences));
             appleScriptSource = appleScriptSource.Replace("@AddReferenceLengthList", GetReferenceLengthList(addReferences));
+            appleScriptSource = appleScriptSource.Replace("@AddReferenceSortList", GetReferenceSortList(addReferences));
             appleScriptSource = appleScriptSource.Replace("@ExistingReferenceLengthList", GetExistingReferenceLengthList(myPaper.VisibleReferences, addReferences));
             appleScriptSource = appleScriptSource.Replace("@ReferenceIDList", GetReferenceIDList(myPaper.VisibleReferences));
             appleScriptSource = appleScriptSource.Replace("@AddedReferenceIDList", GetReferenceIDList(addReferences));
