@@ -223,6 +223,10 @@ namespace AppKit
         public virtual void ViewDidAppear()
         {
         }
+
+        public virtual void ViewDidDisappear()
+        {
+        }
     }
 
     public class NSWindow : NSResponder

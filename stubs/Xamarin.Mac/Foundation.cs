@@ -455,6 +455,11 @@ namespace Foundation
             _observers.Add(observer);
             return observer;
         }
+
+        public void RemoveObserver(NSObject observer)
+        {
+            _observers.Remove(observer);
+        }
     }
 
     public class NSBundle : NSObject

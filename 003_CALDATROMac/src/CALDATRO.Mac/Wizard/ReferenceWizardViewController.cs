@@ -293,6 +293,16 @@ namespace CALDATRO.Mac
 			NSWindowDidResizeNotificationObject = NSNotificationCenter.DefaultCenter.AddObserver(new NSString("NSWindowDidResizeNotification"), ResizeObserver);
 		}
 
+		public override void ViewDidDisappear()
+		{
+			base.ViewDidDisappear();
+			if (NSWindowDidResizeNotificationObject != null)
+			{
+				NSNotificationCenter.DefaultCenter.RemoveObserver(NSWindowDidResizeNotificationObject);
+				NSWindowDidResizeNotificationObject = null;
+			}
+		}
+
 		public void NameAdded(int size, int nameCounter)
 		{
 

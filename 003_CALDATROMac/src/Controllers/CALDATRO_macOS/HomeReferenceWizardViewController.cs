@@ -249,6 +249,16 @@ namespace CALDATRO.Mac
 
         }
 
+        public override void ViewDidDisappear()
+        {
+            base.ViewDidDisappear();
+            if (NSWindowDidResizeNotificationObject != null)
+            {
+                NSNotificationCenter.DefaultCenter.RemoveObserver(NSWindowDidResizeNotificationObject);
+                NSWindowDidResizeNotificationObject = null;
+            }
+        }
+
         public void NameAdded(int size, int nameCounter)
         {
             bool moved = false;
