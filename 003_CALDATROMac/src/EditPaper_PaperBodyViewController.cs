@@ -249,7 +249,7 @@ namespace CALDATRO.Mac
 							pasteBoardObjects = false;
 						}
 					}else{
-						pasteBoardObjects = false;
+						pasteBoardObjects = true;
 					}
 				}
 			}else{
