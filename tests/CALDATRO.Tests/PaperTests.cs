@@ -519,9 +519,13 @@ namespace CALDATRO.Tests
             Assert.True(toc().IncludeHeading3);
             Assert.Equal(2, Regex.Matches(Transcript, "make new table of contents").Count);
 
+            section = Loaded(new EditPaper_TitlePage_TOCSectionViewController(new PaperService(Context).GetPaper(paper.LocalPaperID)));
+            Outlet<NSButton>(section, "btnUpdate").PerformClick(null);
+            Assert.Equal((true, true, true), (toc().IncludeHeading1, toc().IncludeHeading2, toc().IncludeHeading3));
+
             Outlet<NSButton>(section, "btnDelete").PerformClick(null);
             Assert.Equal((false, true), (Row(paper).IncludeTableOfContents, toc().IsDeleted));
-            Assert.Equal(2, Regex.Matches(Transcript, "if tocCount is not equal to 0").Count);
+            Assert.Equal(3, Regex.Matches(Transcript, "if tocCount is not equal to 0").Count);
         }
 
         [Fact]

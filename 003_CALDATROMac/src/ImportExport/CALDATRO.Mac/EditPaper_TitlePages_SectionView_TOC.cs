@@ -176,6 +176,9 @@ namespace CALDATRO.Mac
                 this.btnUpdate.Enabled = true;
                 this.btnUpdate.Hidden = false;
 
+                this.chkOne.State = _paper.TableOfContents.IncludeHeading1 ? NSCellStateValue.On : NSCellStateValue.Off;
+                this.chkTwo.State = _paper.TableOfContents.IncludeHeading2 ? NSCellStateValue.On : NSCellStateValue.Off;
+                this.chkThree.State = _paper.TableOfContents.IncludeHeading3 ? NSCellStateValue.On : NSCellStateValue.Off;
                 this.chkFour.State = _paper.TableOfContents.IncludeHeading4 ? NSCellStateValue.On : NSCellStateValue.Off;
                 this.chkFive.State = _paper.TableOfContents.IncludeHeading5 ? NSCellStateValue.On : NSCellStateValue.Off;
 
