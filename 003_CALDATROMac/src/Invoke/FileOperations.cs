@@ -24,7 +24,7 @@ namespace CALDATRO.Mac
 		{
             HttpWebRequest myReq = (HttpWebRequest)WebRequest.Create(url);
             HttpWebResponse myRs = (HttpWebResponse)myReq.GetResponse();
-            using (Stream output = File.OpenWrite(localPath))
+            using (Stream output = File.Create(localPath))
             {
                 using (Stream input = myRs.GetResponseStream())
                 {
