@@ -16,6 +16,7 @@ namespace CALDATRO.Mac
 		private ReferenceType _type;
 		private Reference _reference;
 		private bool _isEdit;
+		private bool _updateFailed;
 
 		// Called when created from unmanaged code
 		public ReferenceConfirmViewController(IntPtr handle) : base(handle)
@@ -101,6 +102,10 @@ namespace CALDATRO.Mac
             if (_isEdit)
             {
                 UpdateReference(_reference);
+                if (_updateFailed)
+                {
+                    return;
+                }
             }
             else
             {
@@ -124,6 +129,12 @@ namespace CALDATRO.Mac
         {
             var rService = new ReferenceService(PlatformExtensions.App.Context);
             rService.UpdateReference(myReference, _paper.LocalPaperID);
+            _updateFailed = rService.Errors.Count > 0;
+            if (_updateFailed)
+            {
+                ShowAlert("Update Reference Issue", "Please correct the issues below and try again: " + Environment.NewLine + rService.ErrorListMessage);
+                return;
+            }
 			PlatformExtensions.Sync();
         }
 
