@@ -189,8 +189,9 @@ namespace CALDATRO.Tests
             Click(items.Last(), "btnNext");
             var confirm = Shown<HomeReferenceConfirmViewController>(Shown<HomeReferenceProcessViewController>(Main.Window.ContentViewController, "vwRefHolder"), "vwRefContentHolder");
             Assert.Equal("Update", Outlet<NSButton>(confirm, "btnCreate").Title);
+            Outlet<NSTextField>(confirm, "txtNickname").StringValue = "Austen novel";
             Click(confirm, "btnCreate");
-            Assert.Equal("Austen, J. (1813). <i>Pride and Prejudice</i>. London: Egerton.", References().Single().Value);
+            Assert.Equal(("Austen, J. (1813). <i>Pride and Prejudice</i>. London: Egerton.", "Austen novel"), (References().Single().Value, References().Single().Name));
 
             Click(Select(MyReferences(), 0), "btnDelete");
             Assert.Contains("Are you sure? You will not be able to recover this reference.", Output.ToString());

@@ -104,6 +104,11 @@ namespace CALDATRO.Mac
 
         void UpdateReference()
         {
+            if (txtNickname.StringValue.Length > 0 && txtNickname.StringValue != _reference.Name)
+            {
+                _reference.Name = txtNickname.StringValue;
+            }
+
             var service = new ReferenceService(PlatformExtensions.App.Context);
             service.UpdateReference(_reference);
 
