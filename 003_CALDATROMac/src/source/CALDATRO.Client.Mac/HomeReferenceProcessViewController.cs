@@ -24,6 +24,7 @@ namespace CALDATRO.Mac
         SelectedRefTab _tab;
         Reference _reference;
         MainWindowController.ReferenceTypeSelection _refFormat;
+        NSViewController _childController;
 
         // Called when created from unmanaged code
         public HomeReferenceProcessViewController(IntPtr handle) : base(handle)
@@ -86,12 +87,14 @@ namespace CALDATRO.Mac
             {
                 case SelectedRefTab.Type:
                     btnRefTab.Image = NSImage.ImageNamed("Home_refWizard_Type");
-                    var viewToChangeTo1 = new HomeReferenceTypeViewController(_refFormat, MainWindowController.ReferenceTypeTabView.MostCommon).View;
+                    _childController = new HomeReferenceTypeViewController(_refFormat, MainWindowController.ReferenceTypeTabView.MostCommon);
+                    var viewToChangeTo1 = _childController.View;
                     vwRefContentHolder.AddSubview(viewToChangeTo1);
                     break;
                 case SelectedRefTab.Data:
                     btnRefTab.Image = NSImage.ImageNamed("Home_refWizard_Data");
-                    var viewToChangeTo2 = new HomeReferenceWizardViewController(_type, null, _reference).View;
+                    _childController = new HomeReferenceWizardViewController(_type, null, _reference);
+                    var viewToChangeTo2 = _childController.View;
                     vwRefContentHolder.AddSubview(viewToChangeTo2);
                     if (isCreate)
                     {
@@ -104,7 +107,8 @@ namespace CALDATRO.Mac
                     break;
                 case SelectedRefTab.Confirm:
                     btnRefTab.Image = NSImage.ImageNamed("Home_refWizard_Confirm");
-                    var viewToChangeTo3 = new HomeReferenceConfirmViewController(_reference, _type).View;
+                    _childController = new HomeReferenceConfirmViewController(_reference, _type);
+                    var viewToChangeTo3 = _childController.View;
                     vwRefContentHolder.AddSubview(viewToChangeTo3);
 
                     if (isCreate)
