@@ -206,6 +206,7 @@ namespace CALDATRO.Mac
 
             tblPapers.DataSource = paperSource;
             tblPapers.Delegate = new Delegate_PaperTable(this, paperSource, false, openPapers);
+            _papersInTable = paperSearch;
 
             scrollViewPapers.Hidden = false;
             PaperLabel.Hidden = false;
@@ -260,6 +261,10 @@ namespace CALDATRO.Mac
         private void SelectPaper()
         {
             nint rowindex = 0;
+            if (_papersInTable == null)
+            {
+                return;
+            }
             foreach (var paper in _papersInTable)
             {
                 if (paper.LocalPaperID == _paperToSelect.LocalPaperID)
@@ -268,6 +273,11 @@ namespace CALDATRO.Mac
                 }
 
                 rowindex++;
+            }
+
+            if (rowindex >= _papersInTable.Count)
+            {
+                return;
             }
 
             tblPapers.SelectRow(rowindex, false);
