@@ -121,7 +121,7 @@ namespace CALDATRO.Client
                 Reference localReference = localReferences.Where(x => x.ReferenceUniqueID == reference.ReferenceUniqueID).FirstOrDefault();
                 if (localReference == null)
                 {
-                    localReference = localReferences.Where(x => x.LegacyReferenceData == reference.LegacyReferenceData).FirstOrDefault();
+                    localReference = localReferences.Where(x => !string.IsNullOrEmpty(reference.LegacyReferenceData) && x.LegacyReferenceData == reference.LegacyReferenceData).FirstOrDefault();
                     if (localReference != null)
                     {
                         referenceRepository.UpdateUniqueID(localReference.LocalReferenceID, reference.ReferenceUniqueID);
