@@ -288,18 +288,21 @@ namespace CALDATRO.Client
                             case Enums.EntityType.Paper:
                                 {
                                     message = "An error occurred updating paper " + result.OriginalGUID + ". Please contact customer support.";
+                                    summary.Messages.Add(message);
                                     break;
                                 }
 
                             case Enums.EntityType.PaperReference:
                                 {
                                     message = "An error occurred updating paper reference " + result.OriginalGUID + ". Please contact customer support.";
+                                    summary.Messages.Add(message);
                                     break;
                                 }
 
                             case Enums.EntityType.PaperCitation:
                                 {
                                     message = "An error occurred updating paper citation " + result.OriginalGUID + ". Please contact customer support.";
+                                    summary.Messages.Add(message);
                                     break;
                                 }
                         }
