@@ -552,9 +552,9 @@ namespace CALDATRO.Model
             Alphabetically = NameAtoZ,
             Title_Status = NameAtoZ,
             TitleDESC = NameZtoA,
-            LastModifiedDESC = ModifiedRecentLast,
+            LastModifiedDESC = ModifedRecentFirst,
             Modified_Status_Title = ModifedRecentFirst,
-            LastModifiedASC = ModifedRecentFirst,
+            LastModifiedASC = ModifiedRecentLast,
             Status_Title = 5,
             APA_MLA_Title_Status = 6,
             DateOpenedDescending = 7

@@ -237,11 +237,11 @@ namespace CALDATRO.Client
 
             if (sort == Enums.PaperSortOrder.LastModifiedASC)
             {
-                papers = papers.OrderByDescending( x => x.LastModifiedDate ).ToList();
+                papers = papers.OrderBy( x => x.LastModifiedDate ).ToList();
             }
             else if( sort == Enums.PaperSortOrder.LastModifiedDESC )
             {
-                papers = papers.OrderBy(x => x.LastModifiedDate).ToList();
+                papers = papers.OrderByDescending(x => x.LastModifiedDate).ToList();
             }
             else if (sort == Enums.PaperSortOrder.TitleASC)
             {
@@ -504,7 +504,7 @@ namespace CALDATRO.Client
 
                     foreach (Citation c in citations)
                     {
-                        if (c.CitationUniqueID != baseCitation.CitationUniqueID)
+                        if (baseCitation != null && c.CitationUniqueID != baseCitation.CitationUniqueID)
                         {
                             if (c.Location > 0)
                             {
