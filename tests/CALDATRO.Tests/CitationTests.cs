@@ -85,6 +85,11 @@ namespace CALDATRO.Tests
             sent = Sent(() => Click(edit, "btnInsert"));
             Assert.Equal("(Austen 14)", Citations().First().Value);
             Assert.Contains("set citationValues to {\"(Austen 14)\"}", sent);
+
+            film = CreateCitation<Citation_MLA_TimeBased_ViewController>(paper, 3);
+            Outlet<NSTextField>(film, "txtMinutesEnd").StringValue = "06";
+            Click(film, "btnInsert");
+            Assert.Equal(("(<i>Casablanca</i> 01:02:03-01:06:05)", "06"), (Citations().Last().Value, Citations().Last().TimeBasedMediaMinutesEnd));
         }
 
         [Fact]

@@ -66,6 +66,15 @@ namespace CALDATRO.Client.Repositories
 				", LetterFromTo = '" + entity.LetterFromTo.Replace("'", "''") + "'" +
 				", LetterDate = '" + entity.LetterDate.Replace("'", "''") + "'" +
 				", LetterSpecific = " + Convert.ToInt32(entity.LetterSpecific) +
+				", GreekRomanPageNumber = '" + entity.GreekRomanPageNumber.Replace("'", "''") + "'" +
+				", GreekRomanColumn = '" + entity.GreekRomanColumn.Replace("'", "''") + "'" +
+				", GreekRomanLine = '" + entity.GreekRomanLine.Replace("'", "''") + "'" +
+				", TimeBasedMediaHoursStart = '" + entity.TimeBasedMediaHoursStart.Replace("'", "''") + "'" +
+				", TimeBasedMediaMinutesStart = '" + entity.TimeBasedMediaMinutesStart.Replace("'", "''") + "'" +
+				", TimeBasedMediaSecondsStart = '" + entity.TimeBasedMediaSecondsStart.Replace("'", "''") + "'" +
+				", TimeBasedMediaHoursEnd = '" + entity.TimeBasedMediaHoursEnd.Replace("'", "''") + "'" +
+				", TimeBasedMediaMinutesEnd = '" + entity.TimeBasedMediaMinutesEnd.Replace("'", "''") + "'" +
+				", TimeBasedMediaSecondsEnd = '" + entity.TimeBasedMediaSecondsEnd.Replace("'", "''") + "'" +
 				", IsDeleted = " + Convert.ToInt32(entity.IsDeleted) +
 				", IsSynced = " + Convert.ToInt32(entity.IsSynced) +
 				", SyncAttempted = " + Convert.ToInt32(entity.SyncAttempted) +
