@@ -11,7 +11,7 @@ using Xunit;
 
 namespace CALDATRO.Tests
 {
-    // Jobs 1-6: the start, log in, create account, forgotten password, the account windows, my settings.
+    // The start, log in, create account, forgotten password, the account windows, my settings.
     public class AccountTests : ProgramTest
     {
         private static readonly string NL = Environment.NewLine;

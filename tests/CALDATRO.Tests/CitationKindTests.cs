@@ -6,7 +6,7 @@ using Xunit;
 
 namespace CALDATRO.Tests
 {
-    // Job 21: a citation of each kind the reference types give, from the create-citation button of the paper's only reference.
+    // A citation of each kind the reference types give, from the create-citation button of the paper's only reference.
     public class CitationKindTests : ReferenceTest
     {
         // Opens the citation view the reference's kind shows, fills its fields (and ticks its check boxes) as a user

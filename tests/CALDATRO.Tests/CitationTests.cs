@@ -9,7 +9,7 @@ using Xunit;
 
 namespace CALDATRO.Tests
 {
-    // Jobs 21 to 23: citations of each kind the reference data offers, editing and deleting one, annotations.
+    // Citations of each kind the reference data offers, editing and deleting one, annotations.
     public class CitationTests : ReferenceTest
     {
         // Clicks the create-citation button of a reference in the paper's list and gives the citation view shown.

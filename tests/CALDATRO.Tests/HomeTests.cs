@@ -12,7 +12,7 @@ using Xunit;
 
 namespace CALDATRO.Tests
 {
-    // Jobs 25-29: news, help and support, tutorial and about, errors, navigation.
+    // News, help and support, tutorial and about, errors, navigation.
     public class HomeTests : ProgramTest
     {
         private static readonly string NL = Environment.NewLine;

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace CALDATRO.Tests
 {
-    // Jobs 17 to 20: library references in a paper, editing, removing and deleting them, the library, the
+    // Library references in a paper, editing, removing and deleting them, the library, the
     // reference page.
     public class ReferenceLibraryTests : ReferenceTest
     {

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace CALDATRO.Tests
 {
-    // Jobs 15 and 16: the reference wizard from the dashboard and inside a paper.
+    // The reference wizard from the dashboard and inside a paper.
     public class ReferenceWizardTests : ReferenceTest
     {
         // Chooses "APA 6 Reference" (item 2) or "MLA 8 Reference" (item 4) in the dashboard's prompt.

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace CALDATRO.Tests
 {
-    // Job 24: sync with the account, at the start and after a change.
+    // Sync with the account, at the start and after a change.
     public class SyncTests : ProgramTest
     {
         private static readonly HttpClient Http = new HttpClient();
