@@ -65,7 +65,7 @@ namespace CALDATRO.Mac
 		{
 			base.ViewDidLoad();
 
-			(View as DashboardView).SetNSViewBackgroundColor(NSColor.FromRgb(236, 236, 236));
+			View.SetNSViewBackgroundColor(NSColor.FromRgb(236, 236, 236));
 
 			var myPapersCount = "0";
 

@@ -51,7 +51,7 @@ namespace CALDATRO.Mac
                 _refType = refTypeEngine.GetReferenceType(existingReference.ReferenceTypeID);
                 if(_existingReference.LocalReferenceID > 0)
                 {
-                    ReferenceService rs = new ReferenceService((IAppContext)PlatformExtensions.App.Context);
+                    ReferenceService rs = new ReferenceService(PlatformExtensions.App.Context);
                     _existingReference = rs.GetReference(_existingReference.LocalReferenceID);
                     _isEdit = true;
                 }

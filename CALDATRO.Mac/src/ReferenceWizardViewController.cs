@@ -59,7 +59,7 @@ namespace CALDATRO.Mac
 				_refType = typeEngine.GetReferenceType(existingReference.ReferenceTypeID);
 				if(_existingReference.LocalReferenceID > 0)
 				{
-					ReferenceService referenceService = new ReferenceService((IAppContext)PlatformExtensions.App.Context);
+					ReferenceService referenceService = new ReferenceService(PlatformExtensions.App.Context);
 					_existingReference = referenceService.GetReference(_existingReference.LocalReferenceID);
 					_isEdit = true;
 				}

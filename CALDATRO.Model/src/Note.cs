@@ -37,7 +37,7 @@ namespace CALDATRO.Model
         {
             get
             {
-                return (int)this.NoteID;
+                return this.NoteID;
             }
 
             set

@@ -37,7 +37,7 @@ namespace CALDATRO.Client.Clients
         {
             JObject answer = Read<JObject>(Send(HttpMethod.Post, "sync/" + _context.License.CustomerID.ToString(), data));
 
-            lastSync = answer["SyncDate"] == null ? (DateTime?)null : answer["SyncDate"].ToObject<DateTime?>();
+            lastSync = answer["SyncDate"] == null ? null : answer["SyncDate"].ToObject<DateTime?>();
             return answer["Results"].ToObject<List<SyncResult>>();
         }
     }
