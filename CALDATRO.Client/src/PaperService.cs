@@ -163,12 +163,12 @@ namespace CALDATRO.Client
 
                     if( filter.ShowAPA == false )
                     {
-                        papers = papers.Where(x => x.PaperFormatID == 2).ToList();
+                        papers = papers.Where(x => x.PaperFormatID == (int)Enums.PaperFormatType.MLA).ToList();
                     }
 
                     if( filter.ShowMLA == false )
                     {
-                        papers = papers.Where(x => x.PaperFormatID == 1).ToList();
+                        papers = papers.Where(x => x.PaperFormatID == (int)Enums.PaperFormatType.APA).ToList();
                     }
                 }
 

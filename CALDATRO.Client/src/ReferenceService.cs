@@ -194,12 +194,12 @@ namespace CALDATRO.Client
                     {
                         if (filter.ShowAPA == false)
                         {
-                            adjusted = adjusted.Where(x => x.FormatID == 2).ToList();
+                            adjusted = adjusted.Where(x => x.FormatID == (int)Enums.PaperFormatType.MLA).ToList();
                         }
 
                         if (filter.ShowMLA == false)
                         {
-                            adjusted = adjusted.Where(x => x.FormatID == 1).ToList();
+                            adjusted = adjusted.Where(x => x.FormatID == (int)Enums.PaperFormatType.APA).ToList();
                         }
                     }
                 }

@@ -74,7 +74,7 @@ namespace CALDATRO.Engine
 				case Enums.PaperType.MLAResearch:
 				{
 					p.PaperFormatID = (int)Enums.PaperFormatType.MLA;
-					p.PaperFormatVersionID = 6;
+					p.PaperFormatVersionID = (int)Enums.PaperFormatVersion.MLA8;
 					p.PaperType = Enums.PaperType.MLAResearch;
 					p.PaperTemplate = pte.GetPaperTemplate(Enums.PaperType.MLAResearch);
 					break;
@@ -82,7 +82,7 @@ namespace CALDATRO.Engine
 				case Enums.PaperType.MLADiscussion:
 				{
 					p.PaperFormatID = (int)Enums.PaperFormatType.MLA;
-					p.PaperFormatVersionID = 6;
+					p.PaperFormatVersionID = (int)Enums.PaperFormatVersion.MLA8;
 					p.PaperType = Enums.PaperType.MLADiscussion;
 					p.PaperTemplate = pte.GetPaperTemplate(Enums.PaperType.MLADiscussion);
 					break;

@@ -128,7 +128,7 @@ namespace CALDATRO.Engine
                         refRule.HelpText = GetHelpTextForRefItem(refRule.ItemTypeId, formatVersionId);
                         if (IsNameMaker(refRule.ItemTypeId, formatVersionId) && refRule.ItemTypeId != 224 && refRule.ItemTypeId != 466)
                         {
-                            refRule.ItemType = 5;
+                            refRule.ItemType = (int)Enums.ReferenceRuleItemType.NameMaker;
                             refRule.Names = new List<ReferenceRuleDataName>();
                             if (formatVersionId == (int)Enums.PaperFormatVersion.LOC2014)
                             {
@@ -141,7 +141,7 @@ namespace CALDATRO.Engine
                         }
                         if (refRule.SpecialTxId == (int)Enums.ReferenceSpecialTx.fictional)
                         {
-                            refRule.ItemType = 6;
+                            refRule.ItemType = (int)Enums.ReferenceRuleItemType.IdentifierNameMaker;
                             refRule.Names = new List<ReferenceRuleDataName>();
                             refRule.HelpText = GetHelpTextForRefItem(refRule.ItemTypeId, formatVersionId);
                         }

@@ -95,7 +95,7 @@ namespace CALDATRO.Engine
 		{
 			foreach (ReferenceRule by in (from r in Rules where r.SortOrder>id select r))
 			{
-				if(by.ItemType == 2)
+				if(by.ItemType == (int)Enums.ReferenceRuleItemType.Question)
 				{
 					by.Data = "";
 				}
@@ -253,7 +253,7 @@ namespace CALDATRO.Engine
 		{
 			ReferenceTypeEngine rte = new ReferenceTypeEngine("");
 			Rules = rte.GetRulesForReferenceType(Type.ReferenceTypeId);
-			_viewableRules = (from viewableRules in Rules where viewableRules.ItemType != 3 && !viewableRules.IsDuplicate && !viewableRules.IsSkipped select viewableRules).ToList();
+			_viewableRules = (from viewableRules in Rules where viewableRules.ItemType != (int)Enums.ReferenceRuleItemType.Literal && !viewableRules.IsDuplicate && !viewableRules.IsSkipped select viewableRules).ToList();
 			RefreshStatus();
 		}
 
@@ -325,7 +325,7 @@ namespace CALDATRO.Engine
 
 			foreach (ReferenceRule r in Rules)
 			{
-				if(r.ItemType == 3 || r.IsDuplicate || r.IsSkipped)
+				if(r.ItemType == (int)Enums.ReferenceRuleItemType.Literal || r.IsDuplicate || r.IsSkipped)
 				{
 					//	no-op
 				}
@@ -334,7 +334,7 @@ namespace CALDATRO.Engine
 					r.IsVisible = true;
 				}
 						
-				if(r.ItemType == 2 && string.IsNullOrEmpty(r.Data) && !r.IsSkipped)//if some question field is empty, don't allow creation
+				if(r.ItemType == (int)Enums.ReferenceRuleItemType.Question && string.IsNullOrEmpty(r.Data) && !r.IsSkipped)//if some question field is empty, don't allow creation
 				{
 					_canCreate = false;
 					break;

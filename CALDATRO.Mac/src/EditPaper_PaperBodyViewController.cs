@@ -60,7 +60,7 @@ namespace CALDATRO.Mac
 		public override void ViewDidLoad ()
 		{
 			base.ViewDidLoad ();
-			if (_paper.PaperFormatID == 2) {
+			if (_paper.PaperFormatID == (int)Enums.PaperFormatType.MLA) {
 				btnAPA.Title = "MLA";
 				btnBlockQuote.Title = "MLA Block Quote";
 				btnHeading1.Title = "MLA Heading 1";
