@@ -213,7 +213,7 @@ namespace CALDATRO.Mac
 			return script;
 		}
 
-		private static string EscapeAppleScriptString(string value)
+		protected static string EscapeAppleScriptString(string value)
 		{
 			if (value == null)
 			{

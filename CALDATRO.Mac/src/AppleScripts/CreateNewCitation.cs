@@ -154,7 +154,7 @@ end tell";
 
 			var applescriptSource = source;
 			applescriptSource = applescriptSource.Replace ("@WordAppPath", GetWordAppPath (PlatformExtensions.App.Context.WordVersions));
-			applescriptSource = applescriptSource.Replace ("@PaperPath", GetFilePathForWordVersion (PlatformExtensions.App.Context.WordVersions, myPaper.FullFilePath).Replace ("\\", "\\\\").Replace ("\"", "\\\""));
+			applescriptSource = applescriptSource.Replace ("@PaperPath", EscapeAppleScriptString (GetFilePathForWordVersion (PlatformExtensions.App.Context.WordVersions, myPaper.FullFilePath)));
 			applescriptSource = applescriptSource.Replace ("@CitationID", citation.CitationUniqueID.Replace ("-", ""));
 			applescriptSource = applescriptSource.Replace ("@FirstValueLength", GetCitationLength (citation.Value));
 			applescriptSource = applescriptSource.Replace ("@FirstValue", citation.Value.Replace ("\\", "\\\\").Replace ("\"", "\\\""));

@@ -76,7 +76,7 @@ end tell
 			var myScript = source;
 
 			myScript = myScript.Replace("@WordAppPath", GetWordAppPath(PlatformExtensions.App.Context.WordVersions));
-			myScript = myScript.Replace("@PaperPath", GetFilePathForWordVersion(PlatformExtensions.App.Context.WordVersions, myPaper.FullFilePath).Replace("\\", "\\\\").Replace("\"", "\\\""));
+			myScript = myScript.Replace("@PaperPath", EscapeForAppleScript(GetFilePathForWordVersion(PlatformExtensions.App.Context.WordVersions, myPaper.FullFilePath)));
 			myScript = myScript.Replace("@Caption", EscapeForAppleScript(myFigure.Caption));
 
 			RunScript(MethodInfo.GetCurrentMethod().DeclaringType.Name, myScript);

@@ -35,7 +35,7 @@ end tell";
 			//build the script for any word version
 			var applescriptSource = source;
 			applescriptSource = applescriptSource.Replace ("@WordAppPath", GetWordAppPath (PlatformExtensions.App.Context.WordVersions));
-			applescriptSource = applescriptSource.Replace ("@PaperPath", GetFilePathForWordVersion (PlatformExtensions.App.Context.WordVersions, myPaper.FullFilePath).Replace ("\\", "\\\\").Replace ("\"", "\\\""));
+			applescriptSource = applescriptSource.Replace ("@PaperPath", EscapeAppleScriptString (GetFilePathForWordVersion (PlatformExtensions.App.Context.WordVersions, myPaper.FullFilePath)));
 
 			var result = BaseAppleScript.RunScript (MethodBase.GetCurrentMethod ().DeclaringType.Name, applescriptSource, documentStream, myPaper.FileName);
 

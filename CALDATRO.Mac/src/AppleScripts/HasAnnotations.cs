@@ -69,12 +69,5 @@ end tell";
 
 			return results;
 		}
-
-		private static string EscapeAppleScriptString(string value)
-		{
-			if (value == null)
-				return value;
-			return value.Replace("\\", "\\\\").Replace("\"", "\\\"");
-		}
 	}
 }

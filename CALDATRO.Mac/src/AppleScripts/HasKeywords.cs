@@ -23,7 +23,7 @@ end tell";
             var source = HasKeywords.source.ToString();
 
             source = source.Replace("@WordAppPath", GetWordAppPath(PlatformExtensions.App.Context.WordVersions));
-            source = source.Replace("@FullFilePath", GetFilePathForWordVersion(PlatformExtensions.App.Context.WordVersions, myPaper.FullFilePath).Replace("\\", "\\\\").Replace("\"", "\\\""));
+            source = source.Replace("@FullFilePath", EscapeAppleScriptString(GetFilePathForWordVersion(PlatformExtensions.App.Context.WordVersions, myPaper.FullFilePath)));
 
             var result = RunScript(System.Reflection.MethodInfo.GetCurrentMethod().DeclaringType.Name, source);
 

@@ -59,7 +59,7 @@ end tell";
 			var myScript = source;
 
 			myScript = myScript.Replace("@WordAppPath", GetWordAppPath(PlatformExtensions.App.Context.WordVersions));
-			myScript = myScript.Replace("@PaperPath", GetFilePathForWordVersion(PlatformExtensions.App.Context.WordVersions, myPaper.FullFilePath).Replace("\\", "\\\\").Replace("\"", "\\\""));
+			myScript = myScript.Replace("@PaperPath", EscapeAppleScriptString(GetFilePathForWordVersion(PlatformExtensions.App.Context.WordVersions, myPaper.FullFilePath)));
 
 			if (myPaper.PaperTemplate.PaperType == CALDATRO.Model.Enums.PaperType.Citation ||
 				myPaper.PaperTemplate.PaperType == CALDATRO.Model.Enums.PaperType.OffTemplateCitation)

@@ -53,7 +53,7 @@ end tell";
 
 			var applescriptSource = source;
 			applescriptSource = applescriptSource.Replace ("@WordAppPath", GetWordAppPath (PlatformExtensions.App.Context.WordVersions));
-			applescriptSource = applescriptSource.Replace ("@PaperPath", GetFilePathForWordVersion (PlatformExtensions.App.Context.WordVersions, myPaper.FullFilePath).Replace ("\\", "\\\\").Replace ("\"", "\\\""));
+			applescriptSource = applescriptSource.Replace ("@PaperPath", EscapeAppleScriptString (GetFilePathForWordVersion (PlatformExtensions.App.Context.WordVersions, myPaper.FullFilePath)));
 			applescriptSource = applescriptSource.Replace ("@CitationIDs", GetCitationIDList (citations));
 
 			RunScript(MethodBase.GetCurrentMethod().DeclaringType.Name, applescriptSource, documentStream, myPaper.FileName);

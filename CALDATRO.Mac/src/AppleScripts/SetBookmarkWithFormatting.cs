@@ -50,7 +50,7 @@ namespace CALDATRO.Mac.AppleScripts
 			var myScript = source;
 
 			myScript = myScript.Replace("@WordAppPath", GetWordAppPath(PlatformExtensions.App.Context.WordVersions));
-			myScript = myScript.Replace("@PaperPath", GetFilePathForWordVersion(PlatformExtensions.App.Context.WordVersions, myPaper.FullFilePath).Replace("\\", "\\\\").Replace("\"", "\\\""));
+			myScript = myScript.Replace("@PaperPath", EscapeAppleScriptString(GetFilePathForWordVersion(PlatformExtensions.App.Context.WordVersions, myPaper.FullFilePath)));
 			var bookmarkNameLiteral = bookmarkName.Replace(@"\", @"\\").Replace(@"""", @"\""");
 			myScript = myScript.Replace("@BookmarkName", bookmarkNameLiteral);
 			bookmarkValue = bookmarkValue.Replace(@"\", @"\\");

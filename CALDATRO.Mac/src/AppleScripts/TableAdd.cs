@@ -120,7 +120,7 @@ end tell
 			var myScript = source;
 
 			myScript = myScript.Replace("@WordAppPath", GetWordAppPath(PlatformExtensions.App.Context.WordVersions));
-			myScript = myScript.Replace("@PaperPath", GetFilePathForWordVersion(PlatformExtensions.App.Context.WordVersions, myPaper.FullFilePath).Replace("\\", "\\\\").Replace("\"", "\\\""));
+			myScript = myScript.Replace("@PaperPath", EscapeForAppleScript(GetFilePathForWordVersion(PlatformExtensions.App.Context.WordVersions, myPaper.FullFilePath)));
 			myScript = myScript.Replace("@Title", EscapeForAppleScript(myTable.Title));
 			myScript = myScript.Replace("@Note", EscapeForAppleScript(myTable.Note));
 			myScript = myScript.Replace("@NumRows", myTable.NumberOfRows.ToString());
