@@ -372,13 +372,7 @@ namespace CALDATRO.Mac
                     case "ReferenceType":
                         if (!node.IsButton)
                         {
-                            textBox.TextField = new NSTextField(new CGRect(0, 0, 400, 16));
-                            textBox.TextField.AutoresizingMask = NSViewResizingMask.WidthSizable;
-                            textBox.AddSubview(textBox.TextField);
-                            textBox.TextField.BackgroundColor = NSColor.Clear;
-                            textBox.TextField.Bordered = false;
-                            textBox.TextField.Selectable = false;
-                            textBox.TextField.Editable = false;
+                            AddTitleField(textBox);
                         }
                         else
                         {
@@ -415,13 +409,7 @@ namespace CALDATRO.Mac
                             {
                                 v.RemoveFromSuperview();
                             }
-                            textBox.TextField = new NSTextField(new CGRect(0, 0, 400, 16));
-                            textBox.TextField.AutoresizingMask = NSViewResizingMask.WidthSizable;
-                            textBox.AddSubview(textBox.TextField);
-                            textBox.TextField.BackgroundColor = NSColor.Clear;
-                            textBox.TextField.Bordered = false;
-                            textBox.TextField.Selectable = false;
-                            textBox.TextField.Editable = false;
+                            AddTitleField(textBox);
                             textBox.TextField.Tag = outlineView.RowForItem(item);
                         }
                         if (textBox.TextField != null)
@@ -499,6 +487,17 @@ namespace CALDATRO.Mac
                 return outlineView.RowHeight * 5;
             }
             return outlineView.RowHeight;
+        }
+
+        private void AddTitleField(NSTableCellView textBox)
+        {
+            textBox.TextField = new NSTextField(new CGRect(0, 0, 400, 16));
+            textBox.TextField.AutoresizingMask = NSViewResizingMask.WidthSizable;
+            textBox.AddSubview(textBox.TextField);
+            textBox.TextField.BackgroundColor = NSColor.Clear;
+            textBox.TextField.Bordered = false;
+            textBox.TextField.Selectable = false;
+            textBox.TextField.Editable = false;
         }
 
         private NSAttributedString SetFont(string s, MiscDelegate.TextDisplay textDisplay)
