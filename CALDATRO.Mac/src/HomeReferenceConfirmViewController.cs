@@ -64,6 +64,10 @@ namespace CALDATRO.Mac
             };
 
             btnCreate.Activated += (a, c) => {
+                if (txtNickname.StringValue.Length > 0 && txtNickname.StringValue != _reference.Name)
+                {
+                    _reference.Name = txtNickname.StringValue;
+                }
                 if (_isEdit)
                 {
                     UpdateReference();
@@ -84,11 +88,6 @@ namespace CALDATRO.Mac
 
         void Create()
         {
-            if (txtNickname.StringValue.Length > 0 && txtNickname.StringValue != _reference.Name)
-            {
-                _reference.Name = txtNickname.StringValue;
-            }
-
             var service = new ReferenceService(PlatformExtensions.App.Context);
             service.CreateReference(_reference);
 
@@ -104,11 +103,6 @@ namespace CALDATRO.Mac
 
         void UpdateReference()
         {
-            if (txtNickname.StringValue.Length > 0 && txtNickname.StringValue != _reference.Name)
-            {
-                _reference.Name = txtNickname.StringValue;
-            }
-
             var service = new ReferenceService(PlatformExtensions.App.Context);
             service.UpdateReference(_reference);
 
