@@ -16,7 +16,6 @@ namespace CALDATRO.Mac
 		private ReferenceType _type;
 		private Reference _reference;
 		private bool _isEdit;
-		private bool _updateFailed;
 
 		// Called when created from unmanaged code
 		public ReferenceConfirmViewController(IntPtr handle) : base(handle)
@@ -101,8 +100,7 @@ namespace CALDATRO.Mac
 			var pService = new PaperService(PlatformExtensions.App.Context);
             if (_isEdit)
             {
-                UpdateReference(_reference);
-                if (_updateFailed)
+                if (!UpdateReference(_reference))
                 {
                     return;
                 }
@@ -125,17 +123,17 @@ namespace CALDATRO.Mac
 			PlatformExtensions.App.Context.MainWindowController.TransitionWindowMode(MainWindowController.ScreenMode.Document, _paper, EditPaperViewController.PaperTabView.RefData);
 		}
 
-        private void UpdateReference(Reference myReference)
+        private bool UpdateReference(Reference myReference)
         {
             var rService = new ReferenceService(PlatformExtensions.App.Context);
             rService.UpdateReference(myReference, _paper.LocalPaperID);
-            _updateFailed = rService.Errors.Count > 0;
-            if (_updateFailed)
+            if (rService.Errors.Count > 0)
             {
                 ShowAlert("Update Reference Issue", "Please correct the issues below and try again: " + Environment.NewLine + rService.ErrorListMessage);
-                return;
+                return false;
             }
 			PlatformExtensions.Sync();
+			return true;
         }
 
         private void ShowAlert(string messageText, string informativeMessageText)
