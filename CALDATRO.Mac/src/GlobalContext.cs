@@ -295,7 +295,7 @@ namespace CALDATRO.Mac
 			}
 
             _amazonAccessKey = NSBundle.MainBundle.ObjectForInfoDictionary("AAK").ToString();
-            _amazonSecretAccessKey = NSBundle.MainBundle.ObjectForInfoDictionary("ASAK").ToString();
+            _amazonSecretAccessKey = PlatformExtensions.CheckOverrideSetting("ASAK");
             _amazonBucketName = NSBundle.MainBundle.ObjectForInfoDictionary("ABN").ToString();
 
 			_dbPath = caldatroDirectory + dbName;
