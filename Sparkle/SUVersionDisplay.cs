@@ -11,6 +11,6 @@ namespace Sparkle {
 		// @required -(void)formatVersion:(NSString * _Nonnull * _Nonnull)inOutVersionA andVersion:(NSString * _Nonnull * _Nonnull)inOutVersionB;
 		[Preserve (Conditional = true)]
 		[Export ("formatVersion:andVersion:")]
-		void FormatVersion (out string inOutVersionA, out string inOutVersionB);
+		void FormatVersion (ref string inOutVersionA, ref string inOutVersionB);
 	}
 }

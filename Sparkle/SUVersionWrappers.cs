@@ -31,13 +31,17 @@ namespace Sparkle {
 		}
 
 		[Export ("formatVersion:andVersion:")]
-		public unsafe void FormatVersion (out string inOutVersionA, out string inOutVersionB)
+		public unsafe void FormatVersion (ref string inOutVersionA, ref string inOutVersionB)
 		{
-			IntPtr inOutVersionAValue = IntPtr.Zero;
-			IntPtr inOutVersionBValue = IntPtr.Zero;
+			var nsversionA = NSString.CreateNative (inOutVersionA);
+			var nsversionB = NSString.CreateNative (inOutVersionB);
+			IntPtr inOutVersionAValue = nsversionA;
+			IntPtr inOutVersionBValue = nsversionB;
 			global::ApiDefinition.Messaging.IntPtr_objc_msgSend_IntPtr_IntPtr (this.Handle, Selector.GetHandle ("formatVersion:andVersion:"), (IntPtr) (&inOutVersionAValue), (IntPtr) (&inOutVersionBValue));
 			inOutVersionA = NSString.FromHandle (inOutVersionAValue);
 			inOutVersionB = NSString.FromHandle (inOutVersionBValue);
+			NSString.ReleaseNative (nsversionA);
+			NSString.ReleaseNative (nsversionB);
 		}
 	}
 }
