@@ -125,10 +125,10 @@ namespace CALDATRO.Mac
 
 				Thread.Sleep(1500);
 
+				PaperUpgradeResult result = myPaperService.ImportCALDATROPaper(filePath, fileName);
+
 				this.InvokeOnMainThread (() =>
 				{
-					PaperUpgradeResult result = myPaperService.ImportCALDATROPaper(filePath, fileName);
-
 					ImportProgress.Hidden = true;
 
 					if (result.Success == true)
