@@ -151,6 +151,12 @@ namespace CALDATRO.Tests
             Send(dashboard, "SearchReferences:");
             NSTableView all = Outlet<NSTableView>(Shown<MyReferencesViewController>(dashboard, "ReferenceViewHolder"), "tblReferences");
             Assert.Equal(2, (int)all.DataSource.GetRowCount(all));
+
+            // A later copy of the same reference, marked deleted, leaves the first one in the list.
+            Context.DBConnection.Execute("UPDATE Reference SET IsDeleted = 1 WHERE LocalReferenceID = " + Austen().LocalReferenceID);
+            Send(dashboard, "SearchReferences:");
+            all = Outlet<NSTableView>(Shown<MyReferencesViewController>(dashboard, "ReferenceViewHolder"), "tblReferences");
+            Assert.Equal(2, (int)all.DataSource.GetRowCount(all));
         }
 
         [Fact]

@@ -248,11 +248,11 @@ namespace CALDATRO.Client.Repositories
 			
 			var references = _appContext.DBConnection.Query<Reference>(query).ToList();
 
-			references = RemoveDuplicates(references);
-
 			if (!includeDeleted) {
 				references = references.Where (x => x.IsDeleted == false).ToList ();
 			}
+
+			references = RemoveDuplicates(references);
 
 			query = "SELECT * FROM ReferenceData";
 			var referenceRuleDatas = _appContext.DBConnection.Query<ReferenceRuleData>(query).ToList();
